@@ -9,7 +9,6 @@ using System.IO;
 using Newtonsoft.Json;
 using System.Configuration;
 
-using reports.Fundpool;
 using Reports.Logs;
 
 namespace Reports.Data

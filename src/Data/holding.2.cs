@@ -1,9 +1,5 @@
-using Reports.Domains;
-using Reports.Model;
-using Reports.Properties;
 using System;
 using System.Windows.Forms;
-using Convert = Reports.Converter.Converter;
 using Newtonsoft.Json;
 using OfficeOpenXml;
 

@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
-using UFX_Common;
 
 namespace Reports.Data
 {
@@ -124,7 +123,7 @@ namespace Reports.Data
             catch (Exception ex)
             {
                 SResult = SendRequestip(ReqString);
-                Reports.Logs.LogWriter.WriteLog(ex);
+                global::Reports.Logs.LogWriter.WriteLog(ex);
             }
             return GetDecrypt(SResult);
         }
@@ -153,7 +152,7 @@ namespace Reports.Data
             catch (Exception ex)
             {
 
-                Reports.Logs.LogWriter.WriteLog(ex);
+                global::Reports.Logs.LogWriter.WriteLog(ex);
                 MessageBox.Show("Connectivity issue pls check your internet connection");
             }
             return SResult;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Oracle.ManagedDataAccess.Client;
 
-using Reports.Classes;
 using Reports.Data;
 using Reports.Logs;
 using OfficeOpenXml;

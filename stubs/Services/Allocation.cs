@@ -1,0 +1,9 @@
+namespace Services
+{
+    public static class Allocation
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Services
+{
+    public static class Extranet
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Services
+{
+    public static class Inspection
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Services
+{
+    public static class Limits
+    {
+        public static void Register()
+        {
+        }
+    }
+}
