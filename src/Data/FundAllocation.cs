@@ -1004,9 +1004,9 @@ namespace Reports.Data
 
                 ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
 
-                // The status inquiry uses a fixed absolute URL rather than BaseAddress and
-                // fundalloc_inq.
-                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "https://www.connect2nse.com/coll-allocation/allocation-statusInquiry");
+                // The status inquiry uses the absolute URL of the NSEINQURL setting (default NSE's
+                // address) rather than BaseAddress and fundalloc_inq.
+                HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, ConfigurationManager.AppSettings["NSEINQURL"] ?? "https://www.connect2nse.com/coll-allocation/allocation-statusInquiry");
 
                 request.Headers.Clear();
                 request.Headers.Add("Authorization", "Bearer " + GetToken());

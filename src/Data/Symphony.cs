@@ -297,7 +297,8 @@ namespace Reports.Data
 
                 var httpClient = new HttpClient();
 
-                var request = new HttpRequestMessage(HttpMethod.Post, "https://prd-api.broker.example/stocks-backend/api/v1/external/webhook");
+                // The webhook address comes from the CONFIRMURL setting, by default the broker's own.
+                var request = new HttpRequestMessage(HttpMethod.Post, ConfigurationManager.AppSettings["CONFIRMURL"] ?? "https://prd-api.broker.example/stocks-backend/api/v1/external/webhook");
 
 
                 request.Headers.Add("x-platform-type", "ANDROID");
