@@ -452,7 +452,7 @@ namespace Reports.Reports
                         if (exch == "N")
                         {
                             Dal.AddAppSettings("ICCLURL", txtMemid.Text + "," + txtuserid.Text + "," + txtkey.Text + "," + txturl.Text + "," + txtVersion.Text + "," + txtBatch.Text+","+txtPassword.Text);
-                            fund_alloc = new FundAllocation(txtMemid.Text, txtuserid.Text, txtkey.Text, txturl.Text, exch, txtVersion.Text, "GLOBE", txtBatch.Text, txtPassword.Text);
+                            fund_alloc = new FundAllocation(txtMemid.Text, txtuserid.Text, txtkey.Text, txturl.Text, exch, txtVersion.Text, "ICCL", txtBatch.Text, txtPassword.Text);
                             fund_alloc.clMessage += Fund_alloc_clMessage;
                             fund_alloc.GetLoginICCL();
                             if (fund_alloc.IsLogin)
