@@ -70,7 +70,7 @@ namespace Services
                 if (why != null) return NseError("01020400", why, 400);
                 if (!nseMsgs.TryAdd(msgId, member)) return NseError("01020409", "msgId " + msgId + " already used", 400);
                 double total = recs.Sum(r => (double)r["amt"]);
-                Program.Record("nse-coll", "allocation msgId=" + msgId + " member=" + member + " records=" + recs.Count + " amt=" + total.ToString(CultureInfo.InvariantCulture));
+                Program.Record("nse-coll", "allocation msgId=" + msgId + " member=" + member + " records=" + recs.Count + " amt=" + total.ToString(CultureInfo.InvariantCulture) + " clients=" + Clients(recs));
                 return Reply.Json(new JObject
                 {
                     ["status"] = "SUCCESS",
@@ -101,6 +101,8 @@ namespace Services
             }
             return Reply.Text("no such service", 404);
         }
+
+        static string Clients(JArray recs) => string.Join(",", recs.Select(r => (string)r["cliCode"]));
 
         static Reply NseError(string code, string message, int status) =>
             Reply.Json(new JObject { ["status"] = "FAILED", ["messages"] = new JObject { ["code"] = code, ["message"] = message } }, status);
@@ -156,7 +158,7 @@ namespace Services
             if (why != null) return GlobeError("100400", why, 400);
             if (!taken.TryAdd("globe|" + msgId, true)) return GlobeError("100409", "msgId " + msgId + " already used", 400);
             double total = recs.Sum(r => (double)r["amt"]);
-            Program.Record("globe", "allocation clrtype=" + clr + " msgId=" + msgId + " member=" + member + " records=" + recs.Count + " amt=" + total.ToString(CultureInfo.InvariantCulture));
+            Program.Record("globe", "allocation clrtype=" + clr + " msgId=" + msgId + " member=" + member + " records=" + recs.Count + " amt=" + total.ToString(CultureInfo.InvariantCulture) + " clients=" + Clients(recs));
             return Reply.Json(new JObject
             {
                 ["status"] = "SUCCESS",
@@ -204,7 +206,7 @@ namespace Services
                 why = "totalAmnt " + body["totalAmnt"] + " but records add up to " + total.ToString(CultureInfo.InvariantCulture);
             if (why != null) return IcclError(body, "E400", why, 400);
             if (!taken.TryAdd("iccl|" + refId, true)) return IcclError(body, "E409", "uniqueRefId " + refId + " already used", 400);
-            Program.Record("iccl", "import uniqueRefId=" + refId + " member=" + member + " records=" + recs.Length + " amt=" + total.ToString(CultureInfo.InvariantCulture));
+            Program.Record("iccl", "import uniqueRefId=" + refId + " member=" + member + " records=" + recs.Length + " amt=" + total.ToString(CultureInfo.InvariantCulture) + " clients=" + string.Join(",", recs.Select(r => r[6])));
             return Reply.Json(new JObject
             {
                 ["uniqueRefId"] = refId,
@@ -252,7 +254,7 @@ namespace Services
             if (why != null) return OrbisError("01", why, 400);
             if (!taken.TryAdd("orbis|" + reqid, true)) return OrbisError("09", "reqid " + reqid + " already used", 400);
             double total = recs.Sum(r => (double)r["amount"]);
-            Program.Record("orbis", "allocation reqid=" + reqid + " member=" + member + " records=" + recs.Count + " amount=" + total.ToString(CultureInfo.InvariantCulture));
+            Program.Record("orbis", "allocation reqid=" + reqid + " member=" + member + " records=" + recs.Count + " amount=" + total.ToString(CultureInfo.InvariantCulture) + " clients=" + Clients(recs));
             return Reply.Json(new JObject
             {
                 ["status"] = "success",
