@@ -48,10 +48,7 @@ namespace Oracle.ManagedDataAccess.Client
             string file = Path.Combine(string.IsNullOrEmpty(dir) ? Directory.GetCurrentDirectory() : dir, service + ".db");
             if (service.Length == 0 || !File.Exists(file))
                 throw new OracleException("ORA-12514: TNS:listener does not currently know of service requested in connect descriptor");
-            var db = new SqliteConnection("Data Source=" + file + ";Version=3");
-            db.Open();
-            OracleSql.Prepare(db);
-            Db = db;
+            Db = OracleSql.Open(file);
         }
 
         public void Close()
