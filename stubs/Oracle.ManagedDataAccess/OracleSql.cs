@@ -57,7 +57,7 @@ namespace Oracle.ManagedDataAccess.Client
 
         static string Literal(string lit)
         {
-            if (lit == "''") return "null";
+            if (lit == "''") return " null ";
             DateTime d;
             if (DateTime.TryParseExact(lit.Trim('\''), "d-MMM-yyyy", Inv, DateTimeStyles.None, out d))
                 return "'" + d.ToString(DateFormat, Inv) + "'";
