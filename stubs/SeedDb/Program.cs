@@ -1,7 +1,8 @@
 // Seeder for the stand-in Oracle database (stubs/Oracle.ManagedDataAccess): stands in for the DBA
-// who creates the schema and loads the data. `mono SeedDb.exe DIR SERVICE file.sql...` makes a fresh
-// DIR/SERVICE.db and runs each statement of the files (a statement ends with `;` at a line's end;
-// lines starting with -- are comments) through the Oracle stand-in, so the files are Oracle SQL.
+// who creates the schema and loads the data. `mono SeedDb.exe DIR SERVICE file.sql...` makes a
+// fresh DIR/SERVICE.db and runs each statement of the files (a statement ends with `;` at a line's
+// end; lines starting with -- are comments) through the Oracle stand-in, so the files are Oracle
+// SQL. A failed statement leaves no database file behind.
 using System;
 using System.IO;
 using System.Text;
@@ -43,6 +44,8 @@ namespace SeedDb
                         catch (Exception ex)
                         {
                             Console.Error.WriteLine(args[i] + ": " + ex.Message + "\n" + sql);
+                            conn.Close();
+                            File.Delete(file);
                             return 1;
                         }
                         statement.Clear();
