@@ -11,7 +11,7 @@ namespace DevExpress.XtraGrid
 
     public class GridControl : Control, ISupportInitialize
     {
-        private readonly DataGridView grid = new DataGridView
+        private readonly ClickGrid grid = new ClickGrid
         {
             Dock = DockStyle.Fill,
             ReadOnly = true,
@@ -28,13 +28,7 @@ namespace DevExpress.XtraGrid
         public GridControl()
         {
             this.Controls.Add(this.grid);
-            this.grid.CellMouseClick += (s, e) =>
-            {
-                if (e.RowIndex >= 0)
-                {
-                    (this.mainView as GridView)?.OnRowClick(new RowClickEventArgs(new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta), e.RowIndex));
-                }
-            };
+            this.grid.RowClicked = (e, row) => (this.mainView as GridView)?.OnRowClick(new RowClickEventArgs(e, row));
         }
 
         public List<BaseView> ViewCollection { get; } = new List<BaseView>();
@@ -103,6 +97,22 @@ namespace DevExpress.XtraGrid
                 }
             }
             this.grid.DataSource = this.dataSource;
+        }
+
+        /// <summary>
+        /// Reports a click on a data row after the DataGridView has handled it, so a handler may
+        /// close the form.
+        /// </summary>
+        private class ClickGrid : DataGridView
+        {
+            internal System.Action<MouseEventArgs, int> RowClicked;
+
+            protected override void OnMouseClick(MouseEventArgs e)
+            {
+                var hit = this.HitTest(e.X, e.Y);
+                base.OnMouseClick(e);
+                if (hit.Type == DataGridViewHitTestType.Cell) this.RowClicked?.Invoke(e, hit.RowIndex);
+            }
         }
     }
 }
