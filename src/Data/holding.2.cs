@@ -78,5 +78,29 @@ namespace Reports.Data
                 return "";
             }
         }
+
+        /// <summary>
+        /// The text of a value read from a parsed reply; a missing value gives an empty string.
+        /// </summary>
+        public string GetString(object value)
+        {
+            if (value == null)
+                return string.Empty;
+            return value.ToString();
+        }
+
+        /// <summary>
+        /// Describes an inspection API result code.
+        /// </summary>
+        public string GetErrorDiscription(string code)
+        {
+            switch (code)
+            {
+                case "601":
+                    return "Success";
+                default:
+                    return "Unknown code " + code;
+            }
+        }
     }
 }

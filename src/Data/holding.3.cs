@@ -18,7 +18,53 @@ namespace Reports.Data
     public partial class holding
     {
        public delegate void ClassMessage(string message);
-    
+
+        public event ClassMessage clMessage;
+        public bool IsLogin;
+        public LoginResponce nLogin;
+        public string Exchange;
+        string _loginurl;
+        string _holdingurl;
+        string _cashncashurl;
+        string _eodbankurl;
+        LoginRequest _rlogin;
+
+        /// <summary>
+        /// Reads the station's WEEKLYPARA row (its ids, password, key, addresses and version) and
+        /// makes it the current station for the password encryption. The second argument is not
+        /// used.
+        /// </summary>
+        public holding(string exchange, string param)
+        {
+            Exchange = exchange;
+            hold.Exchg = exchange;
+            OracleConnection conn = Dal.GetConnection();
+            try
+            {
+                OracleCommand comm = new OracleCommand("select member_id, login_id, password, login, holdingupload, cashupload, eodbankbal, encryptkey, version from weeklypara where stn_code = :stn", conn);
+                comm.BindByName = true;
+                comm.Parameters.Add("stn", exchange);
+                OracleDataReader dr = comm.ExecuteReader();
+                if (dr.Read())
+                {
+                    _loginurl = Convert.ToString(dr["login"]);
+                    _holdingurl = Convert.ToString(dr["holdingupload"]);
+                    _cashncashurl = Convert.ToString(dr["cashupload"]);
+                    _eodbankurl = Convert.ToString(dr["eodbankbal"]);
+                    _rlogin = new LoginRequest();
+                    _rlogin.memberCode = Convert.ToString(dr["member_id"]);
+                    _rlogin.loginId = Convert.ToString(dr["login_id"]);
+                    _rlogin.password = Convert.ToString(dr["password"]);
+                    hold.key = Convert.ToString(dr["encryptkey"]);
+                    hold.Version = Convert.ToString(dr["version"]);
+                }
+            }
+            finally
+            {
+                if (conn != null)
+                    conn.Close();
+            }
+        }
     }
 
 
@@ -132,6 +178,8 @@ namespace Reports.Data
         public string pan { get; set; }
         public string isin { get; set; }
         public string securityType { get; set; }
+        public string nameOfCommodity { get; set; }
+        public string unitType { get; set; }
         decimal _totalPldgQty;
         public decimal totalPldgQty 
         {

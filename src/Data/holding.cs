@@ -243,5 +243,43 @@ namespace Reports.Data
             }
 
         }
+
+        /// <summary>
+        /// gzip of the UTF-8 bytes of the text.
+        /// </summary>
+        public byte[] Zip(string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text);
+            using (var memoryStream = new MemoryStream())
+            {
+                using (var gz = new GZipStream(memoryStream, CompressionMode.Compress))
+                    gz.Write(bytes, 0, bytes.Length);
+                return memoryStream.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The UTF-8 text of gzipped bytes.
+        /// </summary>
+        public string UnZip(byte[] bytes)
+        {
+            using (var gz = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress))
+            using (var reader = new StreamReader(gz, Encoding.UTF8))
+                return reader.ReadToEnd();
+        }
+
+        /// <summary>
+        /// gzip of the UTF-8 bytes of the text, as Base64.
+        /// </summary>
+        public static string CompressString(string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text);
+            using (var memoryStream = new MemoryStream())
+            {
+                using (var gz = new GZipStream(memoryStream, CompressionMode.Compress))
+                    gz.Write(bytes, 0, bytes.Length);
+                return Convert.ToBase64String(memoryStream.ToArray());
+            }
+        }
     }
 }

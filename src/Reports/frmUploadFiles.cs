@@ -956,9 +956,9 @@ namespace Reports.Reports
                             holding.securityType = recd[8].Trim();
                             holding.nameOfCommodity = recd[9].Trim();
                             holding.unitType = recd[10].Trim();
-                            holding.totalPldgQty = recd[11].Trim().ToString();
-                            holding.freeBalQty = recd[12].Trim().ToString();
-                            holding.totalQty = recd[13].Trim().ToString();
+                            holding.totalPldgQty = decimal.Parse(recd[11].Trim(), CultureInfo.InvariantCulture);
+                            holding.freeBalQty = decimal.Parse(recd[12].Trim(), CultureInfo.InvariantCulture);
+                            holding.totalQty = decimal.Parse(recd[13].Trim(), CultureInfo.InvariantCulture);
                             holding.recId = batch.ToString();
 
                             batch++;
@@ -1052,9 +1052,9 @@ namespace Reports.Reports
                             holding.securityType = recd[8].Trim();
                             holding.nameOfCommodity = recd[9].Trim();
                             holding.unitType = recd[10].Trim();
-                            holding.totalPldgQty = recd[11].Trim().ToString();
-                            holding.freeBalQty = recd[12].Trim().ToString();
-                            holding.totalQty = recd[13].Trim().ToString();
+                            holding.totalPldgQty = decimal.Parse(recd[11].Trim(), CultureInfo.InvariantCulture);
+                            holding.freeBalQty = decimal.Parse(recd[12].Trim(), CultureInfo.InvariantCulture);
+                            holding.totalQty = decimal.Parse(recd[13].Trim(), CultureInfo.InvariantCulture);
                             holding.recId = batch.ToString();
 
                             batch++;
