@@ -47,14 +47,15 @@ namespace Services
             return Reply.Json(new JObject { ["status"] = "success", ["token"] = token });
         }
 
-        // TYPE/...?segment = CM&folderPath=/FOLDER (as frmFtp.Geturl builds it), Bearer token.
+        // TYPE/list?segment = CM&folderPath=/FOLDER (as frmFtp.Geturl builds it), Bearer token.
         static Reply List(Request req)
         {
             string auth = req.Header("Authorization") ?? string.Empty;
             string member = Program.TokenSubject("extranet", auth.StartsWith("Bearer ") ? auth.Substring(7).Trim() : null);
             if (member == null) return Error("Invalid or expired token", 401);
-            string type = req.Path.Split('/')[0].ToLowerInvariant();
-            if (type != "common" && type != "member") return Error("Unknown type " + type, 404);
+            string[] parts = req.Path.ToLowerInvariant().Split('/');
+            string type = parts[0];
+            if (parts.Length != 2 || parts[1] != "list" || (type != "common" && type != "member")) return Error("No such service " + req.Path, 404);
             string raw = req.Http.RawUrl;
             var query = (raw.Contains("?") ? raw.Substring(raw.IndexOf('?') + 1) : string.Empty).Split('&')
                 .Select(p => Uri.UnescapeDataString(p).Split(new[] { '=' }, 2)).Where(p => p.Length == 2)
