@@ -227,10 +227,11 @@ namespace Reports.Data
                 if (settings[key] == null)
                 {
                     settings.Add(key, value);
-
+                    // Saved only when a key was added: under Mono a save with nothing modified
+                    // writes the file without its appSettings.
+                    configFile.Save(ConfigurationSaveMode.Modified);
+                    ConfigurationManager.RefreshSection(configFile.AppSettings.SectionInformation.Name);
                 }
-                configFile.Save(ConfigurationSaveMode.Modified);
-                ConfigurationManager.RefreshSection(configFile.AppSettings.SectionInformation.Name);
             }
             catch (ConfigurationErrorsException)
             {
