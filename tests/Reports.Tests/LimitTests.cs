@@ -19,14 +19,13 @@ namespace Reports.Tests
         static LimitTests()
         {
             // The ODIN client takes its address from the endpoint basicHttpBinding_UserCreation of
-            // the config: point it at the stand-in before the first client is made.
+            // the config: point it at the stand-in (read once Configure reloads the config).
             Services.Start();
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             dynamic client = config.GetSection("system.serviceModel/client");
             foreach (dynamic endpoint in client.Endpoints)
                 if (endpoint.Name == "basicHttpBinding_UserCreation") endpoint.Address = new Uri(Services.Url + "odin/UserCreation.svc");
             config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("system.serviceModel/client");
         }
 
         /// <summary>The settings that point each system given at the stand-in; the others are off.</summary>
