@@ -26,10 +26,10 @@ namespace Reports.Tests
         {
             switch (api)
             {
-                case "NSE": return "90011,NSECOLL01," + (key ?? "nse-coll-secret-6B3D20F8") + "," + Services.Url + "nse/coll/,1.0,1";
-                case "GLOBE": return "90011,," + (key ?? "Globe#Alloc2026") + "," + Services.Url + "globe/,1.0,1";
-                case "ICCL": return "6123,ICCLAPI01," + (key ?? "iccl-secret-91C4E7A2") + "," + Services.Url + "iccl/,1.0,1,Iccl#Alloc2026";
-                default: return "90011,ORBISAPI01,," + Services.Url + "orbis/,1.0,1,Orbis#Alloc2026";
+                case "NSE": return "90001,NSECOLL01," + (key ?? "nse-coll-secret-6B3D20F8") + "," + Services.Url + "nse/coll/,1.0,1";
+                case "GLOBE": return "90001,," + (key ?? "Globe#Alloc2026") + "," + Services.Url + "globe/,1.0,1";
+                case "ICCL": return "3001,ICCLAPI01," + (key ?? "iccl-secret-91C4E7A2") + "," + Services.Url + "iccl/,1.0,1,Iccl#Alloc2026";
+                default: return "90001,ORBISAPI01,," + Services.Url + "orbis/,1.0,1,Orbis#Alloc2026";
             }
         }
 
@@ -41,6 +41,9 @@ namespace Reports.Tests
         {
             TestDb.Create();
             TestDb.Exec("delete from CCFUNDUPLOAD");
+            // The exchange list: WEEKLYPARA as the Upload Data screen's first run makes it.
+            TestDb.Exec("create table weeklypara(stn_code varchar2(1), stn_name varchar2(50), member_id varchar2(10))");
+            TestDb.Exec("insert into weeklypara(stn_code, stn_name, member_id) select stn_code, stn_name, memberid from stnmast");
             Services.Start();
             Dal.AddAppSettings("DBIP", Variables.dbip);
             Dal.AddAppSettings("PORT", Variables.port);
@@ -67,7 +70,7 @@ namespace Reports.Tests
         static void Row(string client, string clgcorp, string cmcode, string action, string segto = "CM", int daysAgo = 0, string status = null)
         {
             DateTime day = DateTime.Now.AddDays(-daysAgo);
-            string export = day.ToString("dd-MMM-yyyy") + ",CM," + cmcode + ",90011,CP01," + client + ",C,1500,,,,,," + segto + "," + action;
+            string export = day.ToString("dd-MMM-yyyy") + ",CM," + cmcode + ",90001,CP01," + client + ",C,1500,,,,,," + segto + "," + action;
             TestDb.Exec("insert into CCFUNDUPLOAD (clientcd, funddate, segfrom, segto, ucccode, clgcorp, cmcode, amount, deposit, export, expstatus, fundtype) values ('"
                 + client + "', to_date('" + day.ToString("dd/MM/yyyy HH:mm:ss") + "','dd/MM/yyyy hh24:mi:ss'), 'NEW', '" + segto + "', 'U" + client + "', '"
                 + clgcorp + "', '" + cmcode + "', 1500, 'D', '" + export + "', " + (status == null ? "null" : "'" + status + "'") + ", 'C')");
@@ -124,10 +127,10 @@ namespace Reports.Tests
         {
             var cases = new[]
             {
-                new { Api = "NSE", Rows = new[] { new[] { "NS01", "NCL", "90011", "U", "CM" } } },
+                new { Api = "NSE", Rows = new[] { new[] { "NS01", "NCL", "90001", "U", "CM" } } },
                 new { Api = "GLOBE", Rows = new[] { new[] { "GL01", "NCL", "M50302", "U", "CM" }, new[] { "GL02", "MCCL", "8090", "A", "CM" }, new[] { "GL03", "NCCL", "M51085", "U", "CM" } } },
-                new { Api = "ICCL", Rows = new[] { new[] { "IC01", "ICCL", "6123", "A", "FO" } } },
-                new { Api = "ORBIS", Rows = new[] { new[] { "OR01", "NCL", "90011", "A", "FO" } } },
+                new { Api = "ICCL", Rows = new[] { new[] { "IC01", "ICCL", "3001", "A", "FO" } } },
+                new { Api = "ORBIS", Rows = new[] { new[] { "OR01", "NCL", "90001", "A", "FO" } } },
             };
             foreach (var c in cases)
             {
@@ -154,10 +157,10 @@ namespace Reports.Tests
         {
             using (var form = Open("NSE"))
             {
-                Row("TM01", "NCL", "90011", "U");
-                Row("TM02", "NCL", "90011", "U", daysAgo: 1);
-                Row("TM03", "NCL", "90011", "U", status: "Under Process");
-                Row("TM04", "ICCL", "6123", "A");
+                Row("TM01", "NCL", "90001", "U");
+                Row("TM02", "NCL", "90001", "U", daysAgo: 1);
+                Row("TM03", "NCL", "90001", "U", status: "Under Process");
+                Row("TM04", "ICCL", "3001", "A");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "doThingsup", form.GetData());
                 Assert.Equal("Under Process", Stored("TM01")["expstatus"].ToString());
@@ -172,7 +175,7 @@ namespace Reports.Tests
         {
             using (var form = Open("NSE", successAtNse: "Y"))
             {
-                Row("QU01", "NCL", "90011", "U");
+                Row("QU01", "NCL", "90001", "U");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "doThingsup", form.GetData());
                 string msgId = Stored("QU01")["ackno"].ToString();
@@ -191,13 +194,13 @@ namespace Reports.Tests
         {
             using (var form = Open("NSE"))
             {
-                Row("IQ01", "NCL", "90011", "U");
+                Row("IQ01", "NCL", "90001", "U");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "loadrecord", File("IQ01"));
                 Control<TextBox>(form, "txtMsgid").Text = Stored("IQ01")["ackno"].ToString();
                 Call(form, "button3_Click", form, EventArgs.Empty);
                 Assert.Contains("\"errCd\":\"01050100\"", Messages(form));
-                Control<TextBox>(form, "txtMsgid").Text = "90011000";
+                Control<TextBox>(form, "txtMsgid").Text = "90001000";
                 Call(form, "button3_Click", form, EventArgs.Empty);
                 Assert.Contains("\"errCd\":\"01050104\"", Messages(form));
             }
@@ -208,7 +211,7 @@ namespace Reports.Tests
         {
             using (var form = Open("NSE"))
             {
-                foreach (string c in new[] { "BA01", "BA02", "BA03" }) Row(c, "NCL", "90011", "U");
+                foreach (string c in new[] { "BA01", "BA02", "BA03" }) Row(c, "NCL", "90001", "U");
                 Control<TextBox>(form, "txtBatch").Text = "2";
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "loadrecord", File("BA01", "BA02", "BA03"));
@@ -224,7 +227,7 @@ namespace Reports.Tests
         {
             using (var form = Open("ICCL"))
             {
-                Row("RN01", "ICCL", "6123", "A", "FO");
+                Row("RN01", "ICCL", "3001", "A", "FO");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 FundAllocation fund = Fund(form);
                 string yesterdays = fund.AccessToken;
