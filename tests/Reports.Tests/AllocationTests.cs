@@ -34,8 +34,7 @@ namespace Reports.Tests
             }
         }
 
-        static readonly string[] Keys = { "NSE", "FNSEBASEURL", "GLOBE", "GLOBEURL", "ICCL", "ICCLURL", "ORBIS", "ORBIS" };
-        static string KeyOf(string api) => Keys[Array.IndexOf(Keys, api) + 1];
+        static string KeyOf(string api) => api == "NSE" ? "FNSEBASEURL" : api == "ORBIS" ? api : api + "URL";
 
         /// <summary>The screen started as ALLOCATION does, on a fresh database without allocation rows, API type chosen.</summary>
         static frmAllocation Open(string api, string key = null, string successAtNse = "N")
@@ -77,7 +76,7 @@ namespace Reports.Tests
             string export = day.ToString("dd-MMM-yyyy") + ",CM," + cmcode + ",90001,CP01," + client + ",C,1500,,,,,," + segto + "," + action;
             TestDb.Exec("insert into CCFUNDUPLOAD (clientcd, funddate, segfrom, segto, ucccode, clgcorp, cmcode, amount, deposit, export, expstatus, fundtype) values ('"
                 + client + "', to_date('" + day.ToString("dd/MM/yyyy HH:mm:ss") + "','dd/MM/yyyy hh24:mi:ss'), 'NEW', '" + segto + "', 'U" + client + "', '"
-                + clgcorp + "', '" + cmcode + "', 1500, 'D', '" + export + "', " + (status == null ? "null" : "'" + status + "'") + ", 'C')");
+                + clgcorp + "', '" + cmcode + "', 1500, 1500, '" + export + "', " + (status == null ? "null" : "'" + status + "'") + ", 'C')");
         }
 
         /// <summary>The upload file of the rows given: export, amount and rowid, one line each.</summary>
