@@ -41,7 +41,8 @@ namespace Services
         {
             string op = Op(req);
             if (!NonceOk(req.Header("nonce")))
-                return NseError(op == "coll-token" ? "invalid_request" : "01010401", "nonce missing, malformed or already used", 401);
+                return op == "coll-token" ? Reply.Json(new JObject { ["error"] = "invalid_request", ["error_description"] = "nonce missing, malformed or already used" }, 401)
+                    : NseError("01010401", "nonce missing, malformed or already used", 401);
             if (op == "coll-token")
             {
                 JObject acc = Account("nse");
