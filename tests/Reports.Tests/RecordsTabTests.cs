@@ -15,7 +15,7 @@ namespace Reports.Tests
         {
             TestDb.Exec("insert into CCFUNDUPLOAD (clientcd, funddate, segfrom, segto, ucccode, clgcorp, cmcode, amount, deposit, export, expstatus) values ('"
                 + client + "', to_date('" + date.ToString("dd/MM/yyyy HH:mm:ss") + "','dd/MM/yyyy hh24:mi:ss'), 'NEW', 'CM', 'U" + client + "', '"
-                + clgcorp + "', '" + cmcode + "', 1000, 'D', 'line', " + (expstatus == null ? "null" : "'" + expstatus + "'") + ")");
+                + clgcorp + "', '" + cmcode + "', 1000, 1000, 'line', " + (expstatus == null ? "null" : "'" + expstatus + "'") + ")");
         }
 
         [Fact]
@@ -44,7 +44,7 @@ namespace Reports.Tests
             Application.DoEvents();
 
             var grid = LookupTests.Grid(form);
-            int client = grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "clientcd").Index;
+            int client = grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "CLIENTCD").Index;
             var clients = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[client].Value.ToString()).OrderBy(c => c);
             Assert.Equal(new[] { "A1", "A2" }, clients);
             form.Close();
