@@ -32,7 +32,7 @@ namespace Reports.Tests
         public void ClickingARowReturnsItsCodeAndCloses()
         {
             TestDb.Create();
-            var codes = Dal.getTable("select PAR_CODE from PARTYMST").Rows.Cast<System.Data.DataRow>().Select(r => r["PAR_CODE"].ToString()).ToList();
+            var codes = Dal.getTable("select PAR_CODE from PARTYMST").Rows.Cast<DataRow>().Select(r => r["PAR_CODE"].ToString()).ToList();
             Assert.True(codes.Count >= 2);
             Dal.Clientcode = string.Empty;
             var form = new frmClienthelp();

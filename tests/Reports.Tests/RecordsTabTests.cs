@@ -22,8 +22,6 @@ namespace Reports.Tests
         public void ListsTodaysProcessedRowsOfTheApiType()
         {
             TestDb.Create();
-            Dal.AddAppSettings("DBIP", Variables.dbip);
-            Dal.AddAppSettings("PORT", Variables.port);
             TestDb.Exec("delete from CCFUNDUPLOAD");
             DateTime now = DateTime.Now;
             Row("A1", now, "NCL", "M1", "Under Process");
@@ -33,7 +31,8 @@ namespace Reports.Tests
             Row("B3", now, "ICCL", "M1", "Under Process");           // ICCL's
             Row("B4", now, "NCL", "M50302", "Under Process");        // GLOBE's
 
-            var form = new frmAllocation(Variables.Database + "^" + Variables.Password);
+            frmAllocation form = null;
+            Ui.AutoClose(() => form = new frmAllocation(Variables.Database + "^" + Variables.Password));
             form.bStart = false;
             form.Show();
             Application.DoEvents();
