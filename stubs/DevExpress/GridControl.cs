@@ -87,7 +87,6 @@ namespace DevExpress.XtraGrid
                         Name = column.Name,
                         HeaderText = column.Caption,
                         DataPropertyName = field != null ? field.Name : column.FieldName,
-                        AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells,
                     };
                     if (column.DisplayFormat.FormatType != DevExpress.Utils.FormatType.None)
                     {
@@ -97,6 +96,7 @@ namespace DevExpress.XtraGrid
                 }
             }
             this.grid.DataSource = this.dataSource;
+            this.grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
         }
 
         /// <summary>
