@@ -8,6 +8,7 @@ using System.IO;
 using System.Runtime.Remoting.Contexts;
 using System.Net;
 using System.Text;
+using System.Reflection;
 
 
 namespace Reports.Data
@@ -210,7 +211,7 @@ namespace Reports.Data
                     settings[key].Value = value;
                 }
                 configFile.Save(ConfigurationSaveMode.Modified);
-                ConfigurationManager.RefreshSection(configFile.AppSettings.SectionInformation.Name);
+                RefreshSection(configFile);
             }
             catch (ConfigurationErrorsException)
             {
@@ -230,13 +231,24 @@ namespace Reports.Data
                     // Saved only when a key was added: under Mono a save with nothing modified
                     // writes the file without its appSettings.
                     configFile.Save(ConfigurationSaveMode.Modified);
-                    ConfigurationManager.RefreshSection(configFile.AppSettings.SectionInformation.Name);
+                    RefreshSection(configFile);
                 }
             }
             catch (ConfigurationErrorsException)
             {
                 Console.WriteLine("Error writing app settings");
             }
+        }
+
+        /// <summary>
+        /// Refreshes appSettings after a save. Mono's RefreshSection keeps the configuration it
+        /// read first, so its cached copy is dropped too (a no-op where that field is absent).
+        /// </summary>
+        private static void RefreshSection(Configuration configFile)
+        {
+            ConfigurationManager.RefreshSection(configFile.AppSettings.SectionInformation.Name);
+            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            system?.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
         }
 
         public static string SendRequest(string ReqString)
