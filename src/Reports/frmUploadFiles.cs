@@ -256,12 +256,13 @@ namespace Reports.Reports
 
             }
             button3.Enabled = false;
-            // N is the default exchange and is selected in the list once it is bound.
-            exch = "N";
             var dts = Dal.getTable("select stn_code, stn_name from  weeklypara");
             cmbexch.DataSource = dts;
             cmbexch.DisplayMember = "stn_name";
             cmbexch.ValueMember = "stn_code";
+            // N is the default exchange and is selected in the list once it is bound (binding
+            // raises SelectedIndexChanged, which sets exch, so it is set after).
+            exch = "N";
             cmbexch.SelectedValue = exch;
             // Every converted file and every saved reply goes into an output folder beside the
             // executable. _path points to that folder from here on.

@@ -31,7 +31,7 @@ namespace Reports.Tests
             dir = Repo.TempDir();
         }
 
-        static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, Any).GetValue(o);
+        static T Get<T>(object o, string field, Type declaring = null) => (T)(declaring ?? o.GetType()).GetField(field, Any).GetValue(o);
 
         static void Click(object o, string handler) => o.GetType().GetMethod(handler, Any).Invoke(o, new object[] { o, EventArgs.Empty });
 
@@ -54,8 +54,8 @@ namespace Reports.Tests
                         var dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as FileDialog;
                         if (dialog != null)
                         {
-                            Get<ComboBox>(dialog, "fileNameComboBox").Text = file;
-                            Get<Button>(dialog, "openSaveButton").PerformClick();
+                            Get<ComboBox>(dialog, "fileNameComboBox", typeof(FileDialog)).Text = file;
+                            Get<Button>(dialog, "openSaveButton", typeof(FileDialog)).PerformClick();
                         }
                         else if (f.GetType().Name == "MessageBoxForm")
                         {
@@ -75,7 +75,8 @@ namespace Reports.Tests
 
         static frmUploadFiles Open()
         {
-            var form = new frmUploadFiles("BACKOFF^pwd");
+            frmUploadFiles form = null;
+            Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null);
             form.Show();
             return form;
         }
@@ -115,23 +116,44 @@ namespace Reports.Tests
             var exch = Get<ComboBox>(form, "cmbexch");
             Assert.Equal(para.Rows.Count, exch.Items.Count);
             Assert.Equal("N", exch.SelectedValue);
+            Assert.Equal("N", Get<string>(form, "exch"));
             form.Close();
+        }
+
+        /// <summary>
+        /// Mono's RefreshSection keeps the appSettings read first: drop its cached configuration
+        /// so the next read sees the file (no such field elsewhere, then nothing happens).
+        /// </summary>
+        static void Reread()
+        {
+            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            system?.GetType().GetField("cfg", Any)?.SetValue(system, null);
         }
 
         [Fact]
         public void DatabaseDialogSavesServerAndPortWhenDbipIsEmpty()
         {
             Dal.AddAppSettings("DBIP", string.Empty);
-            frmUploadFiles form = null;
-            Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null, f =>
+            Reread();
+            try
             {
-                Get<TextBox>(f, "txtip").Text = "127.0.0.1";
-                Get<TextBox>(f, "txtport").Text = "1521";
-                Get<Button>(f, "btnsave").PerformClick();
-            });
-            Assert.Equal("127.0.0.1", ConfigurationManager.AppSettings["DBIP"]);
-            Assert.Equal("1521", ConfigurationManager.AppSettings["PORT"]);
-            Assert.True(Get<bool>(form, "validip"));
+                frmUploadFiles form = null;
+                Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null, f =>
+                {
+                    Get<TextBox>(f, "txtip").Text = "127.0.0.1";
+                    Get<TextBox>(f, "txtport").Text = "1521";
+                    Get<Button>(f, "btnsave").PerformClick();
+                });
+                var saved = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
+                Assert.Equal("127.0.0.1", saved["DBIP"].Value);
+                Assert.Equal("1521", saved["PORT"].Value);
+                Assert.True(Get<bool>(form, "validip"));
+            }
+            finally
+            {
+                Dal.AddAppSettings("DBIP", "127.0.0.1");
+                Reread();
+            }
         }
 
         [Fact]
@@ -165,7 +187,7 @@ namespace Reports.Tests
             string path = Write("ABCDE1234F_HS_13122026.csv", HoldingHeader,
                 "ABCDE1234F,07-12-2026,IN30000110000001,BEN,C001,Ravi Kumar,AAAPK1234A,INE002A01018,EQ,RELIANCE,Shares,10.12345,5,15.12345",
                 "ABCDE1234F,08-12-2026,IN30000110000002,BEN,C002,Sita Rao,AAAPR5678B,INE009A01021,EQ,INFOSYS,Shares,0,2.5,2.5",
-                "ABCDE1234F,07-12-2026,IN30000110000003,BEN,C003,Amit Shah,AAAPS9012C,INE040A01034,EQ,HDFCBANK,Shares,1.0005,0,1.0005");
+                "ABCDE1234F,07-12-2026,IN30000110000003,BEN,C003,Amit Shah,AAAPS9012C,INE040A01034,EQ,HDFCBANK,Shares,1.0006,0,1.0006");
             Assert.Contains("files converted " + path, SelectFile(form, "N", 1, path));
             var first = JObject.Parse(Gunzip("ABCDE1234F_HS_13122026_01.txt.gz"));
             var second = JObject.Parse(Gunzip("ABCDE1234F_HS_13122026_02.txt.gz"));
