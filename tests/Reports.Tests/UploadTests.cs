@@ -120,21 +120,10 @@ namespace Reports.Tests
             form.Close();
         }
 
-        /// <summary>
-        /// Mono's RefreshSection keeps the appSettings read first: drop its cached configuration
-        /// so the next read sees the file (no such field elsewhere, then nothing happens).
-        /// </summary>
-        static void Reread()
-        {
-            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
-            system?.GetType().GetField("cfg", Any)?.SetValue(system, null);
-        }
-
         [Fact]
         public void DatabaseDialogSavesServerAndPortWhenDbipIsEmpty()
         {
             Dal.AddAppSettings("DBIP", string.Empty);
-            Reread();
             try
             {
                 frmUploadFiles form = null;
@@ -144,15 +133,13 @@ namespace Reports.Tests
                     Get<TextBox>(f, "txtport").Text = "1521";
                     Get<Button>(f, "btnsave").PerformClick();
                 });
-                var saved = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
-                Assert.Equal("127.0.0.1", saved["DBIP"].Value);
-                Assert.Equal("1521", saved["PORT"].Value);
+                Assert.Equal("127.0.0.1", ConfigurationManager.AppSettings["DBIP"]);
+                Assert.Equal("1521", ConfigurationManager.AppSettings["PORT"]);
                 Assert.True(Get<bool>(form, "validip"));
             }
             finally
             {
                 Dal.AddAppSettings("DBIP", "127.0.0.1");
-                Reread();
             }
         }
 
