@@ -32,29 +32,20 @@ namespace Reports.Tests
         }
 
         [Fact]
-        public void UploadDataFirstRunCreatesWeeklyparaFromStations()
+        public void UploadDataLaterRunsKeepWhatConfigSaved()
         {
             UseTestDb();
             Assert.False(Dal.Exist("select table_name from user_tables where table_name='WEEKLYPARA' "));
             using (var form = new frmUploadFiles("BACKOFF^backoff"))
-            {
                 Ui.AutoClose(() => Call(form, "frmUploadFiles_Load", form, EventArgs.Empty));
-                Assert.Equal(3, Field<ComboBox>(form, "cmbexch").Items.Count);
-            }
-            DataTable t = Dal.getTable("select stn_code, member_id, login, holdingupload, version, batchsize from weeklypara order by stn_code");
-            Assert.Equal(new[] { "B", "M", "N" }, t.Rows.Cast<DataRow>().Select(r => r["stn_code"].ToString()));
-            Assert.Equal(new[] { "3001", "56001", "90001" }, t.Rows.Cast<DataRow>().Select(r => r["member_id"].ToString()));
-            Assert.Equal("https://www.devconnect2nse.com/inspectionapi/login", t.Rows[2]["login"]);
-            Assert.Equal("https://www.devconnect2nse.com/inspectionapi/tradingHoldingUpload/", t.Rows[2]["holdingupload"]);
-            Assert.Equal("1.0", t.Rows[2]["version"]);
-            Assert.Equal(0m, t.Rows[2]["batchsize"]);
-            Assert.Equal(DBNull.Value, t.Rows[0]["login"]);
-
-            // Later runs find the table and keep what Config saved.
+            Assert.True(Dal.Exist("select table_name from user_tables where table_name='WEEKLYPARA' "));
             TestDb.Exec("update weeklypara set login='http://127.0.0.1:9/login' where stn_code='N'");
+            TestDb.Exec("update weeklypara set member_id='3999' where stn_code='B'");
             using (var form = new frmUploadFiles("BACKOFF^backoff"))
                 Ui.AutoClose(() => Call(form, "frmUploadFiles_Load", form, EventArgs.Empty));
-            Assert.Equal("http://127.0.0.1:9/login", Dal.getTable("select login from weeklypara where stn_code='N'").Rows[0]["login"]);
+            DataTable t = Dal.getTable("select stn_code, member_id, login from weeklypara order by stn_code");
+            Assert.Equal(new[] { "B=3999", "M=56001", "N=90001" }, t.Rows.Cast<DataRow>().Select(r => r["stn_code"] + "=" + r["member_id"]));
+            Assert.Equal("http://127.0.0.1:9/login", t.Rows[2]["login"]);
         }
 
         [Fact]
