@@ -249,13 +249,7 @@ namespace Reports.Data
         /// </summary>
         public byte[] Zip(string text)
         {
-            var bytes = Encoding.UTF8.GetBytes(text);
-            using (var memoryStream = new MemoryStream())
-            {
-                using (var gz = new GZipStream(memoryStream, CompressionMode.Compress))
-                    gz.Write(bytes, 0, bytes.Length);
-                return memoryStream.ToArray();
-            }
+            return variables.Zip(text);
         }
 
         /// <summary>
@@ -273,13 +267,7 @@ namespace Reports.Data
         /// </summary>
         public static string CompressString(string text)
         {
-            var bytes = Encoding.UTF8.GetBytes(text);
-            using (var memoryStream = new MemoryStream())
-            {
-                using (var gz = new GZipStream(memoryStream, CompressionMode.Compress))
-                    gz.Write(bytes, 0, bytes.Length);
-                return Convert.ToBase64String(memoryStream.ToArray());
-            }
+            return Convert.ToBase64String(variables.Zip(text));
         }
     }
 }
