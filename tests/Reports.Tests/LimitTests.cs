@@ -19,7 +19,7 @@ namespace Reports.Tests
         static LimitTests()
         {
             // The ODIN client takes its address from the endpoint basicHttpBinding_UserCreation of
-            // the config: point it at the stand-in (read once Configure reloads the config).
+            // the config: point it at the stand-in (read again once Configure saves the settings through Dal).
             Services.Start();
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             dynamic client = config.GetSection("system.serviceModel/client");
@@ -45,17 +45,6 @@ namespace Reports.Tests
             Dal.AddAppSettings("SUCESSATNMAS", "N");
             Dal.AddAppSettings("ACCOUNTID", "N");
             Dal.AddAppSettings("PRODUCT", "N");
-            Reload();
-        }
-
-        /// <summary>
-        /// Mono reads the config file once (ConfigurationManager.RefreshSection does not reload
-        /// it): drop its cached copy so the settings just saved are read.
-        /// </summary>
-        static void Reload()
-        {
-            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
         }
 
         /// <summary>Logs in to the NSE stand-in as the screen does and sends one allocation; returns the messages.</summary>
@@ -110,7 +99,6 @@ namespace Reports.Tests
         {
             Configure(sinks: "SYMPHONY");
             Dal.AddAppSettings("ACCOUNTID", "13151");
-            Reload();
             string held = Client(), sent = Client();
             Send(held, "CM", 0, 1000);
             Send(sent, "CM", 1000, 1000);
