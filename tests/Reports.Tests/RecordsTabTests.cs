@@ -15,15 +15,13 @@ namespace Reports.Tests
         {
             TestDb.Exec("insert into CCFUNDUPLOAD (clientcd, funddate, segfrom, segto, ucccode, clgcorp, cmcode, amount, deposit, export, expstatus) values ('"
                 + client + "', to_date('" + date.ToString("dd/MM/yyyy HH:mm:ss") + "','dd/MM/yyyy hh24:mi:ss'), 'NEW', 'CM', 'U" + client + "', '"
-                + clgcorp + "', '" + cmcode + "', 1000, 'D', 'line', " + (expstatus == null ? "null" : "'" + expstatus + "'") + ")");
+                + clgcorp + "', '" + cmcode + "', 1000, 1000, 'line', " + (expstatus == null ? "null" : "'" + expstatus + "'") + ")");
         }
 
         [Fact]
         public void ListsTodaysProcessedRowsOfTheApiType()
         {
             TestDb.Create();
-            Dal.AddAppSettings("DBIP", Variables.dbip);
-            Dal.AddAppSettings("PORT", Variables.port);
             TestDb.Exec("delete from CCFUNDUPLOAD");
             DateTime now = DateTime.Now;
             Row("A1", now, "NCL", "M1", "Under Process");
@@ -33,7 +31,8 @@ namespace Reports.Tests
             Row("B3", now, "ICCL", "M1", "Under Process");           // ICCL's
             Row("B4", now, "NCL", "M50302", "Under Process");        // GLOBE's
 
-            var form = new frmAllocation(Variables.Database + "^" + Variables.Password);
+            frmAllocation form = null;
+            Ui.AutoClose(() => form = new frmAllocation(Variables.Database + "^" + Variables.Password));
             form.bStart = false;
             form.Show();
             Application.DoEvents();
@@ -44,7 +43,7 @@ namespace Reports.Tests
             Application.DoEvents();
 
             var grid = LookupTests.Grid(form);
-            int client = grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "clientcd").Index;
+            int client = grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "CLIENTCD").Index;
             var clients = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[client].Value.ToString()).OrderBy(c => c);
             Assert.Equal(new[] { "A1", "A2" }, clients);
             form.Close();
