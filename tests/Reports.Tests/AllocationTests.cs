@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -52,9 +51,6 @@ namespace Reports.Tests
             Dal.AddAppSettings("SUCESSATNMAS", successAtNse);
             Dal.AddAppSettings("NSEINQURL", Services.Url + "nse/coll/coll-allocation/allocation-statusInquiry");
             Dal.AddAppSettings(KeyOf(api), Setting(api, key));
-            // Mono reads the config file once (RefreshSection does not reload it): drop its copy.
-            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
             variables.gmsgid = null;
             var form = new frmAllocation(Variables.Database + "^" + Variables.Password);
             form.Show();
