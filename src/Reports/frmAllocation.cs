@@ -1167,7 +1167,7 @@ namespace Reports.Reports
                             alloc.filler4 = data[11];
                             alloc.filler5 = data[12];
                             alloc.filler6 = data[13];
-                            alloc.action = string.Empty;
+                            alloc.action = data[14];
                             alloc.Amount = Convert.ToDouble(data[15]);
                             alloc.rowId = data[16];
                             reqdata.data.allocationRequest.Add(alloc);

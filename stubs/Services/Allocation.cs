@@ -155,6 +155,7 @@ namespace Services
                 : recs == null || recs.Count == 0 ? "no allocationRequest records"
                 : (string)body["dataTotalCount"] != recs.Count.ToString() ? "dataTotalCount " + body["dataTotalCount"] + " but " + recs.Count + " records"
                 : recs.Any(r => string.IsNullOrEmpty((string)r["cliCode"]) || r["amt"] == null) ? "a record lacks cliCode or amt"
+                : recs.Any(r => !new[] { "U", "D", "A", "T" }.Contains((string)r["action"])) ? "a record has no valid action"
                 : null;
             if (why != null) return GlobeError("100400", why, 400);
             if (!taken.TryAdd("globe|" + msgId, true)) return GlobeError("100409", "msgId " + msgId + " already used", 400);
