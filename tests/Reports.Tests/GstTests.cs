@@ -22,27 +22,17 @@ namespace Reports.Tests
             Dal.AddAppSettings("DBIP", Variables.dbip);
             Dal.AddAppSettings("PORT", Variables.port);
             var texts = new List<string>();
-            var text = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic).GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             string cwd = Environment.CurrentDirectory;
             Environment.CurrentDirectory = dir;
             try
             {
                 using (var form = new frmGstExport("BACKOFF^" + Variables.Password))
-                using (var timer = new Timer { Interval = 50 })
                 {
                     form.Show();
                     Combo(form, "cmbDate").SelectedItem = "2026-11";
                     Combo(form, "cmbDateTo").SelectedItem = "2026-11";
                     Combo(form, "cmbregno").SelectedItem = "27AAACG1234F1Z5";
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form f in Application.OpenForms)
-                        {
-                            if (f.GetType().DeclaringType == typeof(MessageBox)) texts.Add((string)text.GetValue(f));
-                        }
-                    };
-                    timer.Start();
-                    Ui.AutoClose(() => typeof(frmGstExport).GetMethod("button1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty }));
+                    texts = Ui.AutoClose(() => typeof(frmGstExport).GetMethod("button1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty }));
                 }
             }
             finally

@@ -64,32 +64,6 @@ namespace Reports.Tests
 
         string Listed() => string.Join("\n", Field<ListBox>("listBox1").Items.Cast<object>());
 
-        /// <summary>
-        /// Runs action while a timer answers the windows it opens: the file dialog gets file and
-        /// Open, anything else (message boxes) is closed.
-        /// </summary>
-        static void Answer(Action action, string file = null)
-        {
-            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form f in new ArrayList(Application.OpenForms))
-                    {
-                        if (!seen.Add(f)) continue;
-                        var dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as FileDialog;
-                        if (dialog == null) { f.Close(); continue; }
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = file;
-                        typeof(FileDialog).GetMethod("OnClickOpenSaveButton", Any).Invoke(dialog, new object[] { null, EventArgs.Empty });
-                    }
-                };
-                timer.Start();
-                action();
-                timer.Stop();
-            }
-        }
-
         [Theory]
         [InlineData("N")]
         [InlineData("B")]
@@ -99,7 +73,7 @@ namespace Reports.Tests
             var hl = new holding(station, string.Empty);
             var messages = new List<string>();
             hl.clMessage += messages.Add;
-            Answer(hl.GetLogin);
+            Ui.Answer(hl.GetLogin);
             Assert.True(hl.IsLogin, string.Join("\n", messages));
             Assert.Equal("601", hl.nLogin.code);
             Assert.False(string.IsNullOrEmpty(hl.nLogin.token));
@@ -110,7 +84,7 @@ namespace Reports.Tests
         public void Wrong_password_leaves_upload_off()
         {
             TestDb.Exec("update weeklypara set password='Wrong#1' where stn_code='N'");
-            Answer(() => Call("GetLogin"));
+            Ui.Answer(() => Call("GetLogin"));
             Assert.False(Field<Button>("button3").Enabled);
             Assert.Contains("Error No. : 701", Listed());
         }
@@ -142,10 +116,10 @@ namespace Reports.Tests
             File.Delete(result);
 
             Field<ComboBox>("cmbexch").SelectedValue = station;
-            Answer(() => Call("GetLogin"));
+            Ui.Answer(() => Call("GetLogin"));
             Assert.True(Field<Button>("button3").Enabled, Listed());
             Field<ComboBox>("cmbfiletype").Text = type;
-            Answer(() => Call("button3_Click", form, EventArgs.Empty), file);
+            Ui.Answer(() => Call("button3_Click", form, EventArgs.Empty), file);
 
             string reply = Listed() + (File.Exists(result) ? File.ReadAllText(result) : string.Empty);
             Assert.Contains(count, reply);

@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -68,31 +72,48 @@ namespace Reports.Tests
     }
 
     /// <summary>
-    /// Closes the message boxes and dialogs the program's code shows while action runs: a
-    /// Windows Forms timer closes every open form that was not open before, so MessageBox.Show
-    /// returns Cancel. Returns how many it closed.
+    /// Answers the windows the program's code opens while action runs, as a user would: a timer
+    /// types file into a file dialog's name box and presses Open, hands any other new window to
+    /// other, or closes it (a message box then returns Cancel). Forms open before, and keep, are
+    /// left alone. Returns the texts of the message boxes it closed.
     /// </summary>
     public static class Ui
     {
-        public static int AutoClose(Action action, params Form[] keep)
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        public static List<string> Answer(Action action, string file = null, Action<Form> other = null, params Form[] keep)
         {
-            int closed = 0;
-            var before = new System.Collections.Generic.List<Form>(keep);
-            foreach (Form f in Application.OpenForms) before.Add(f);
+            var texts = new List<string>();
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>().Concat(keep));
             using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+                    foreach (Form f in new ArrayList(Application.OpenForms))
                     {
-                        if (!before.Contains(f)) { f.Close(); closed++; }
+                        if (!seen.Add(f)) continue;
+                        var dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as FileDialog;
+                        if (dialog != null)
+                        {
+                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = file;
+                            ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog)).PerformClick();
+                        }
+                        else if (f.GetType().Name == "MessageBoxForm")
+                        {
+                            texts.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
+                            f.Close();
+                        }
+                        else if (other != null) other(f);
+                        else f.Close();
                     }
                 };
                 timer.Start();
                 action();
                 timer.Stop();
             }
-            return closed;
+            return texts;
         }
+
+        public static List<string> AutoClose(Action action, params Form[] keep) => Answer(action, null, null, keep);
     }
 }

@@ -35,48 +35,10 @@ namespace Reports.Tests
 
         static void Click(object o, string handler) => o.GetType().GetMethod(handler, Any).Invoke(o, new object[] { o, EventArgs.Empty });
 
-        /// <summary>
-        /// Runs action while a timer answers the windows it opens: the file dialog gets file typed
-        /// into its name box and Open pressed, a message box is closed and its text kept, any
-        /// other window goes to other (or is closed). Returns the message texts.
-        /// </summary>
-        static List<string> Answer(Action action, string file, Action<Form> other = null)
-        {
-            var texts = new List<string>();
-            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form f in new ArrayList(Application.OpenForms))
-                    {
-                        if (!seen.Add(f)) continue;
-                        var dialog = f.GetType().GetField("owner", Any)?.GetValue(f) as FileDialog;
-                        if (dialog != null)
-                        {
-                            Get<ComboBox>(dialog, "fileNameComboBox", typeof(FileDialog)).Text = file;
-                            Get<Button>(dialog, "openSaveButton", typeof(FileDialog)).PerformClick();
-                        }
-                        else if (f.GetType().Name == "MessageBoxForm")
-                        {
-                            texts.Add(Get<string>(f, "msgbox_text"));
-                            f.Close();
-                        }
-                        else if (other != null) other(f);
-                        else f.Close();
-                    }
-                };
-                timer.Start();
-                action();
-                timer.Stop();
-            }
-            return texts;
-        }
-
         static frmUploadFiles Open()
         {
             frmUploadFiles form = null;
-            Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null);
+            Ui.Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null);
             form.Show();
             return form;
         }
@@ -86,7 +48,7 @@ namespace Reports.Tests
         {
             Get<ComboBox>(form, "cmbexch").SelectedValue = exch;
             Get<ComboBox>(form, "cmbfiletype").SelectedIndex = type - 1;
-            return Answer(() => Click(form, "button4_Click"), path);
+            return Ui.Answer(() => Click(form, "button4_Click"), path);
         }
 
         string Write(string name, params string[] lines)
@@ -127,7 +89,7 @@ namespace Reports.Tests
             try
             {
                 frmUploadFiles form = null;
-                Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null, f =>
+                Ui.Answer(() => form = new frmUploadFiles("BACKOFF^pwd"), null, f =>
                 {
                     Get<TextBox>(f, "txtip").Text = "127.0.0.1";
                     Get<TextBox>(f, "txtport").Text = "1521";
@@ -158,7 +120,7 @@ namespace Reports.Tests
                 ["version"] = "2.0", ["batchsize"] = "100",
             };
             foreach (var v in values) ((TextBox)cfg.Controls["txt" + v.Key]).Text = v.Value;
-            Assert.Equal(new[] { "Saved" }, Answer(() => Click(cfg, "btnsave_Click"), null));
+            Assert.Equal(new[] { "Saved" }, Ui.Answer(() => Click(cfg, "btnsave_Click"), null));
             cfg.Close();
             var row = Dal.getTable("select * from weeklypara where stn_code = 'M'").Rows[0];
             foreach (var v in values) Assert.Equal(v.Value, row[v.Key].ToString());
