@@ -1211,9 +1211,8 @@ namespace Reports.Data
                                     }
 
                                 }
-                                // If both symp and odl are configured, Do_response runs twice with
-                                // the same msgId and the second Add throws. Only the first record
-                                // is then queued, and the exception lands in the inner catch.
+                                // If several systems are configured, Do_response runs once per
+                                // system with the same msgId; only the first record is queued.
                                 if (odl != null && data.data.allocationRequest[0].action == "U" && data.data.allocationRequest[0].Amount > 0)
                                 {
 
@@ -1538,15 +1537,12 @@ namespace Reports.Data
                         {
                             if (data.allocationRequest[0].action == "U" || data.allocationRequest[0].action == "A")
                             {
-                                // The Saral and Dion checks here test amount, not Amount, unlike
-                                // the Symphony and Odin branches above, so one record can pass one
-                                // gate and fail the other.
-                                if (data.allocationRequest[0].amount > 0)
+                                if (data.allocationRequest[0].Amount > 0)
                                 {
                                     foreach (var sim in srl)
                                     {
 
-                                        sim.Sendsaraldeposit(data.allocationRequest[0].cliCode, data.allocationRequest[0].amount.ToString(), "");
+                                        sim.Sendsaraldeposit(data.allocationRequest[0].cliCode, data.allocationRequest[0].Amount.ToString(), "");
                                     }
                                 }
                             }
@@ -1554,11 +1550,11 @@ namespace Reports.Data
 
                         if (dion != null)
                         {
-                            if ((data.allocationRequest[0].action == "U" || data.allocationRequest[0].action == "A") && data.allocationRequest[0].amount > 0)
+                            if ((data.allocationRequest[0].action == "U" || data.allocationRequest[0].action == "A") && data.allocationRequest[0].Amount > 0)
                             {
                                 foreach (var sim in dion)
                                 {
-                                    sim.SendPacket(data.allocationRequest[0].cliCode, data.allocationRequest[0].amount.ToString());
+                                    sim.SendPacket(data.allocationRequest[0].cliCode, data.allocationRequest[0].Amount.ToString());
                                 }
 
                             }
@@ -2062,9 +2058,9 @@ namespace Reports.Data
             if (_apitype == "NSE")
             {
                 Responsemgid ms = new Responsemgid(st);
-                // Dictionary.Add throws ArgumentException if the same MsgId is queued twice, and
-                // that exception reaches the caller's catch in GetUpload.
-                dic.Add(ms.MsgId, ms);
+                // Each MsgId is queued once: doresponse pushes its first record to every
+                // configured system, so a later call for the same MsgId adds nothing.
+                if (!dic.ContainsKey(ms.MsgId)) dic.Add(ms.MsgId, ms);
             }
 
         }

@@ -213,6 +213,8 @@ namespace Reports.Reports
         }
         private void filldata()
         {
+            label3.Visible = true;
+            txtkey.Visible = true;
             if (cmbapitype.Text == "NSE")
             {
                 string[] keys = System.Configuration.ConfigurationManager.AppSettings.AllKeys;

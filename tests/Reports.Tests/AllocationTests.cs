@@ -170,21 +170,36 @@ namespace Reports.Tests
         }
 
         [Fact]
-        public void TimerRunInquiresTheQueuedNseAllocationAndMarksItProcessed()
+        public void TimerRunQueuesTheNseAllocationOnceThenMarksAndPushesItOnce()
         {
+            string[] sinks = { "symphony", "odin", "saral", "dion" };
             using (var form = Open("NSE", successAtNse: "Y"))
             {
+                LimitTests.Point("Odin@2024", sinks.Select(s => s.ToUpper()).ToArray());
                 Row("QU01", "NCL", "90001", "U");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "doThingsup", form.GetData());
-                string msgId = Stored("QU01")["ackno"].ToString();
-                // GetUpload queues an accepted allocation this way when a trading-limit system is
-                // configured (those are the limit pushes' tests); queue it as it does.
-                Fund(form).Do_response(msgId + ",QU01,CM,1500,1");
-                Call(form, "doThingsup", form.GetData());
-                for (int i = 0; i < 100 && Stored("QU01")["expstatus"].ToString() != "Process successfully"; i++) { Application.DoEvents(); Thread.Sleep(100); }
+                for (int i = 0; i < 100 && !Journal("dion").Any(l => l.Contains("client=QU01 ")); i++) { Application.DoEvents(); Thread.Sleep(100); }
+                Application.DoEvents();
                 Assert.Equal("Process successfully", Stored("QU01")["expstatus"].ToString());
                 Assert.Contains("01050100", Messages(form));
+                Assert.DoesNotContain("same key", Messages(form));
+                foreach (string sink in sinks) Assert.Single(Journal(sink), l => l.Contains("client=QU01 "));
+            }
+        }
+
+        [Fact]
+        public void SecretIsHiddenForOrbisAloneAndShownAgainForTheOthers()
+        {
+            using (var form = Open("ORBIS"))
+            {
+                Assert.False(Control<TextBox>(form, "txtkey").Visible);
+                foreach (string api in new[] { "NSE", "GLOBE", "ICCL" })
+                {
+                    Control<ComboBox>(form, "cmbapitype").SelectedItem = "ORBIS";
+                    Control<ComboBox>(form, "cmbapitype").SelectedItem = api;
+                    Assert.True(Control<TextBox>(form, "txtkey").Visible && Control<Label>(form, "label3").Visible, api);
+                }
             }
         }
 

@@ -28,10 +28,16 @@ namespace Reports.Tests
             config.Save(ConfigurationSaveMode.Modified);
         }
 
-        /// <summary>The settings that point each system given at the stand-in; the others are off.</summary>
         static void Configure(string odinPassword = "Odin@2024", params string[] sinks)
         {
             TestDb.Create();
+            Point(odinPassword, sinks);
+            Dal.AddAppSettings("SUCESSATNMAS", "N");
+        }
+
+        /// <summary>The settings that point each system given at the stand-in; the others are off.</summary>
+        internal static void Point(string odinPassword, params string[] sinks)
+        {
             var values = new Dictionary<string, string>
             {
                 ["SYMPHONY"] = "SYMADMIN,Sym@2024," + Services.Url + "symphony/login," + Services.Url + "symphony/request",
@@ -42,7 +48,6 @@ namespace Reports.Tests
             foreach (string sink in Sinks) Dal.AddAppSettings(sink, sinks.Contains(sink) ? values[sink] : "N");
             Dal.AddAppSettings("DBCONFIRM", "Y");
             Dal.AddAppSettings("CONFIRMURL", Services.Url + "symphony/webhook");
-            Dal.AddAppSettings("SUCESSATNMAS", "N");
             Dal.AddAppSettings("ACCOUNTID", "N");
             Dal.AddAppSettings("PRODUCT", "N");
         }
@@ -63,6 +68,17 @@ namespace Reports.Tests
             return messages;
         }
 
+        /// <summary>Logs in to the ORBIS stand-in as the screen does and sends one allocation as loadrecords_orbis builds it.</summary>
+        static void SendOrbis(string client, double amount, double Amount)
+        {
+            var fund = new FundAllocation("90001", "ORBISAPI01", "", Services.Url + "orbis/", "N", "1.0", "ORBIS", "1", "Orbis#Alloc2026");
+            fund.GetLoginORBIS();
+            Assert.True(fund.IsLogin);
+            var data = new RequestFund_orbis { requestType = "U", reqid = "90001" + Guid.NewGuid().ToString("N").Substring(0, 15), memberCode = "90001" };
+            data.allocationRequest.Add(new Allocationrequest { segment = "CM", TMCode = "90001", CPCode = "CP01", cliCode = client, accountType = "C", amount = amount, action = "U", Amount = Amount, rowId = "AAAA1" });
+            fund.GetUpload_orbis(data);
+        }
+
         static string[] Journal(string client) =>
             Services.JournalText().Split('\n').Where(l => l.Contains("client=" + client + " ") || l.Contains(" confirm " + client + "~")).Select(l => l.Substring(20).TrimEnd()).ToArray();
 
@@ -81,6 +97,22 @@ namespace Reports.Tests
             Assert.StartsWith("odin limit client=" + client + " amount=2500 product=1 ", lines[2]);
             Assert.Equal("saral deposit client=" + client + " ops=159 amount=2500 collateral=0 flag=1", lines[3]);
             Assert.StartsWith("dion payin client=" + client + " amount=2500 segment=Equity ", lines[4]);
+        }
+
+        [Fact]
+        public void OrbisPushesItsAmountToEverySystemAndNothingWhenItIsZero()
+        {
+            Configure(sinks: Sinks);
+            string none = Client(), all = Client();
+            SendOrbis(none, 600, 0);
+            SendOrbis(all, 600, 800);
+            Assert.Empty(Journal(none));
+            string[] lines = Journal(all);
+            Assert.Equal(5, lines.Length);
+            Assert.StartsWith("symphony limit client=" + all + " payin=800 ", lines[0]);
+            Assert.StartsWith("odin limit client=" + all + " amount=800 ", lines[2]);
+            Assert.StartsWith("saral deposit client=" + all + " ops=159 amount=800 ", lines[3]);
+            Assert.StartsWith("dion payin client=" + all + " amount=800 ", lines[4]);
         }
 
         [Fact]
