@@ -172,10 +172,9 @@ namespace Reports.Tests
         [Fact]
         public void TimerRunQueuesTheNseAllocationOnceThenMarksAndPushesItOnce()
         {
-            string[] sinks = { "symphony", "odin", "saral", "dion" };
             using (var form = Open("NSE", successAtNse: "Y"))
             {
-                LimitTests.Point("Odin@2024", sinks.Select(s => s.ToUpper()).ToArray());
+                LimitTests.Point("Odin@2024", LimitTests.Sinks);
                 Row("QU01", "NCL", "90001", "U");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "doThingsup", form.GetData());
@@ -184,7 +183,7 @@ namespace Reports.Tests
                 Assert.Equal("Process successfully", Stored("QU01")["expstatus"].ToString());
                 Assert.Contains("01050100", Messages(form));
                 Assert.DoesNotContain("same key", Messages(form));
-                foreach (string sink in sinks) Assert.Single(Journal(sink), l => l.Contains("client=QU01 "));
+                foreach (string sink in LimitTests.Sinks) Assert.Single(Journal(sink.ToLower()), l => l.Contains("client=QU01 "));
             }
         }
 

@@ -14,7 +14,7 @@ namespace Reports.Tests
     /// </summary>
     public class LimitTests
     {
-        static readonly string[] Sinks = { "SYMPHONY", "ODIN", "SARAL", "DION" };
+        internal static readonly string[] Sinks = { "SYMPHONY", "ODIN", "SARAL", "DION" };
 
         static LimitTests()
         {
