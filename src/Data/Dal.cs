@@ -70,17 +70,22 @@ namespace Reports.Data
         {
             if (cm == string.Empty)
                 return;
-            cm.Replace(";", "");
+            cm = cm.Replace(";", "");
             OracleCommand comm = new OracleCommand(cm, Dal.GetConnection());
             try
             {
 
                 comm.ExecuteNonQuery();
-                comm.Connection.Close();
             }
             catch (Exception ex)
             {  LogWriter.WriteLog("COMM#"+cm);
                 LogWriter.WriteLog(ex);
+                throw;
+            }
+            finally
+            {
+                if (comm.Connection != null)
+                    comm.Connection.Close();
             }
            
 
@@ -94,12 +99,17 @@ namespace Reports.Data
             {
 
                 comm.ExecuteNonQuery();
-                comm.Connection.Close();
             }
             catch (Exception ex)
             {
                 LogWriter.WriteLog(cm);
                 LogWriter.WriteLog(ex);
+                throw;
+            }
+            finally
+            {
+                if (comm.Connection != null)
+                    comm.Connection.Close();
             }
 
 
@@ -116,21 +126,25 @@ namespace Reports.Data
                 {
                     chk = true;
                 }
-                comm.Connection.Close();
             }
             catch (Exception ex)
             {
                 LogWriter.WriteLog(cm);
                 throw ex;
             }
+            finally
+            {
+                if (comm.Connection != null)
+                    comm.Connection.Close();
+            }
             return chk;
 
         }
         public static OracleDataReader GetReader(string cm)
         {
-            cm.Replace(";", "");
+            cm = cm.Replace(";", "");
             OracleCommand comm = new OracleCommand(cm, Dal.GetConnection());
-            return comm.ExecuteReader();
+            return comm.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
         public static OracleConnection GetConnection()
@@ -149,10 +163,10 @@ namespace Reports.Data
             }
             else
             {
-                ConnStr = "Data Source=" + ConfigurationManager.AppSettings["DBIP"] + "/ "+SqlDatabase + ";User Id=" + SqlUser + ";Password=" + SqlPassword;
+                ConnStr = "Data Source=" + dbip + ":" + port + "/" + SqlDatabase + ";User Id=" + SqlUser + ";Password=" + SqlPassword;
 
             }
-            ConnStr = "Data Source=" + dbip + ":" + port + "/" + SqlDatabase + ";User Id=" + SqlUser + ";Password=" + SqlPassword;
+            OracleConnection conn = null;
             try
             {
                 conn = new OracleConnection(ConnStr);
@@ -165,6 +179,7 @@ namespace Reports.Data
             catch (Exception ex)
             {
                 LogWriter.WriteLog(ex);
+                conn = null;
             }
             return conn;
         }
@@ -178,9 +193,10 @@ namespace Reports.Data
 
         public static DataTable getTable(String cm)
         {
-            cm.Replace(";", "");
+            cm = cm.Replace(";", "");
             DataSet ds = new DataSet();
-            OracleDataAdapter da = new OracleDataAdapter(cm, Dal.GetConnection());
+            OracleConnection conn = Dal.GetConnection();
+            OracleDataAdapter da = new OracleDataAdapter(cm, conn);
             try
             {
 
@@ -190,6 +206,11 @@ namespace Reports.Data
             {
                 LogWriter.WriteLog("TABLE#" + cm);
                 LogWriter.WriteLog(ex);
+            }
+            finally
+            {
+                if (conn != null)
+                    conn.Close();
             }
             return ds.Tables["table"];
         }

@@ -33,6 +33,7 @@ namespace Reports.Data
         {
 
             string responce = string.Empty;
+            IsLogin = false;
             ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
             
             try
@@ -54,21 +55,14 @@ namespace Reports.Data
                     client.DefaultRequestHeaders.TryAddWithoutValidation("Content-Type", "application/jso");
 
                     HttpResponseMessage response = client.PostAsync(_loginurl, ln).Result;
-                    var s = response.StatusCode;
-                    MessageBox.Show(s.ToString());
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
                         responce = response.Content.ReadAsStringAsync().Result;
-                        MessageBox.Show(responce);
                     }
                     else
                     {
-                        MessageBox.Show("fail");
                         if (clMessage != null)
                             clMessage("Error : " + response.StatusCode);
-
-
-                        MessageBox.Show(responce);
                     }
 
                 }
@@ -144,33 +138,27 @@ namespace Reports.Data
                     // is saved even when the login fails.
                     Dal.AddAppSettings("NSEPASSOWORD", _rlogin.password);
                     var byteContent = new ByteArrayContent(Zip(Newtonsoft.Json.JsonConvert.SerializeObject(_rlogin)));
-                    // The zipped request is written to login.gz in the working directory on every
-                    // call, and the reply is written to resp.txt the same way.
-                    File.WriteAllBytes("login.gz", Zip(Newtonsoft.Json.JsonConvert.SerializeObject(_rlogin)));
                     byteContent.Headers.Add("Content-Type", "application/json");
 
                     HttpResponseMessage response = client.PostAsync(_loginurl, byteContent).Result;
                     if (response.StatusCode == HttpStatusCode.OK){
                         responce = UnZip(response.Content.ReadAsByteArrayAsync().Result);
-                        File.WriteAllText("resp.txt", responce);
                     }else{
                         if (clMessage != null)
                             clMessage("Error : " + response.StatusCode);
                     }
                 }
-                MessageBox.Show(responce);
                 json = JsonConvert.DeserializeObject(responce);
 
                 // The branch is picked by a plain text search for "token" in the raw reply, not by
-                // the parsed object. A reply that is empty or fails to parse leaves json null and
-                // falls to the last else, where reading json.code throws outside the caught
-                // exception types.
+                // the parsed object. An empty reply leaves json null and falls to the last else,
+                // which then adds no description (the failed status is already listed).
                 if (json != null && clMessage != null && responce.Contains("token") == false)
                 {
                     clMessage("Error No. : " + GetString(json.hdrCode) + " Status : = " + GetString(json.hrdStatus) + " Description : " +
                                      GetErrorDiscription(GetString(json.hdrCode)));
                 }
-                else if (clMessage != null && responce.Contains("token"))
+                else if (responce.Contains("token"))
                 {
 
 
@@ -215,10 +203,10 @@ namespace Reports.Data
                 }
                 else
                 {
-                    // IsLogin is set to false only here. A reply with a token but a code other
-                    // than "601" leaves IsLogin unchanged from any earlier call.
+                    // IsLogin is false from the start of each call, so a reply with a token but a
+                    // code other than "601" leaves it false too.
                     IsLogin = false;
-                    if (clMessage != null)
+                    if (clMessage != null && json != null)
                     {
                         clMessage("Login  Error " + GetString(json.code) + "  Status=" + GetString(json.status) + "  Description : " + GetErrorDiscription(GetString(json.code)));
                     }

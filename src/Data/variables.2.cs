@@ -113,8 +113,8 @@ namespace Reports.Data
                     swJSONPayload.Write(postParams);
                 }
 
-                var httpResponse = (HttpWebResponse)http.GetResponse();
-                SResult = httpResponse.StatusDescription.Split(new string[] { "&&&" }, StringSplitOptions.None)[1];
+                using (var httpResponse = (HttpWebResponse)http.GetResponse())
+                    SResult = httpResponse.StatusDescription.Split(new string[] { "&&&" }, StringSplitOptions.None)[1];
 
 
 
@@ -142,8 +142,8 @@ namespace Reports.Data
                     swJSONPayload.Write(postParams);
                 }
 
-                var httpResponse = (HttpWebResponse)http.GetResponse();
-                SResult = httpResponse.StatusDescription.Split(new string[] { "&&&" }, StringSplitOptions.None)[1];
+                using (var httpResponse = (HttpWebResponse)http.GetResponse())
+                    SResult = httpResponse.StatusDescription.Split(new string[] { "&&&" }, StringSplitOptions.None)[1];
 
 
 

@@ -34,8 +34,7 @@ namespace Reports.Reports
             Dal.AddAppSettings("PORT", this.txtport.Text.Trim());
             Variables.dbip = this.txtip.Text.Trim();
             Variables.port = this.txtport.Text.Trim();
-            // Dal.GetConnection hands back the unopened connection when Open fails, so the state
-            // decides.
+            // Dal.GetConnection hands back null when Open fails.
             OracleConnection conn = Dal.GetConnection();
             this.Valid = conn != null && conn.State == ConnectionState.Open;
             if (this.Valid)

@@ -97,6 +97,14 @@ namespace Oracle.ManagedDataAccess.Client
             return new OracleDataReader(Query());
         }
 
+        /// <summary>With CloseConnection the connection closes once the rows are read, which here is at once.</summary>
+        public OracleDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            OracleDataReader reader = ExecuteReader();
+            if (behavior == CommandBehavior.CloseConnection) Connection.Close();
+            return reader;
+        }
+
         /// <summary>Runs the query and reads every row at once, so no SQLite lock outlives the call.</summary>
         internal DataTable Query()
         {

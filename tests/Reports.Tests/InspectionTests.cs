@@ -70,23 +70,32 @@ namespace Reports.Tests
         [InlineData("M")]
         public void Login_keeps_the_token(string station)
         {
+            // No message handler, and no dialog on the way; the credentials and the reply stay off
+            // the disk.
+            File.Delete("login.gz");
+            File.Delete("resp.txt");
             var hl = new holding(station, string.Empty);
-            var messages = new List<string>();
-            hl.clMessage += messages.Add;
-            Ui.Answer(hl.GetLogin);
-            Assert.True(hl.IsLogin, string.Join("\n", messages));
+            Assert.Empty(Ui.Answer(hl.GetLogin));
+            Assert.True(hl.IsLogin);
             Assert.Equal("601", hl.nLogin.code);
             Assert.False(string.IsNullOrEmpty(hl.nLogin.token));
             Assert.Contains("insp-" + station + " login " + accounts[station]["memberCode"] + "/" + accounts[station]["loginId"], Services.JournalText());
+            Assert.False(File.Exists("login.gz") || File.Exists("resp.txt"));
         }
 
         [Fact]
-        public void Wrong_password_leaves_upload_off()
+        public void Login_errors_are_listed_and_leave_upload_off()
         {
             TestDb.Exec("update weeklypara set password='Wrong#1' where stn_code='N'");
             Ui.Answer(() => Call("GetLogin"));
             Assert.False(Field<Button>("button3").Enabled);
             Assert.Contains("Error No. : 701", Listed());
+
+            // A login address the service doesn't know: the failed status is listed, and no box opens.
+            TestDb.Exec("update weeklypara set login='" + Services.Url + "nse/login' where stn_code='N'");
+            Assert.Empty(Ui.Answer(() => Call("GetLogin")));
+            Assert.False(Field<Button>("button3").Enabled);
+            Assert.Contains("Error : NotFound", Listed());
         }
 
         /// <summary>
