@@ -44,6 +44,11 @@ namespace Reports.Data
         private string _seckey;
         private Loginiccl _iclogin;
 
+        // variables.gmsgid is filled by GetUpload and drained by doresponse on a pool thread:
+        // gmsgidLock guards each change to it, and responseLock lets one doresponse run at a time.
+        private static readonly object gmsgidLock = new object();
+        private static readonly object responseLock = new object();
+
 
         public string apitype
         {
@@ -1212,7 +1217,8 @@ namespace Reports.Data
 
                                 }
                                 // If several systems are configured, Do_response runs once per
-                                // system with the same msgId; only the first record is queued.
+                                // system with the same msgId; one record is queued, and Odin's
+                                // product below replaces the "1" queued for Symphony.
                                 if (odl != null && data.data.allocationRequest[0].action == "U" && data.data.allocationRequest[0].Amount > 0)
                                 {
 
@@ -2041,26 +2047,31 @@ namespace Reports.Data
         {
 
 
-            // variables.gmsgid is shared state. It is created lazily here and read and changed by
-            // the background task in doresponse.
-            var dic = variables.gmsgid;
-
-
-            if (dic == null)
+            lock (gmsgidLock)
             {
-                dic = new Dictionary<string, Responsemgid>();
-                variables.gmsgid = dic;
-            }
+                // variables.gmsgid is shared state. It is created lazily here and read and changed by
+                // the background task in doresponse.
+                var dic = variables.gmsgid;
 
 
-            // Only the NSE api type queues anything. For GLOBE, ICCL and ORBIS this method creates
-            // the dictionary if needed and then does nothing else.
-            if (_apitype == "NSE")
-            {
-                Responsemgid ms = new Responsemgid(st);
-                // Each MsgId is queued once: doresponse pushes its first record to every
-                // configured system, so a later call for the same MsgId adds nothing.
-                if (!dic.ContainsKey(ms.MsgId)) dic.Add(ms.MsgId, ms);
+                if (dic == null)
+                {
+                    dic = new Dictionary<string, Responsemgid>();
+                    variables.gmsgid = dic;
+                }
+
+
+                // Only the NSE api type queues anything. For GLOBE, ICCL and ORBIS this method creates
+                // the dictionary if needed and then does nothing else.
+                if (_apitype == "NSE")
+                {
+                    Responsemgid ms = new Responsemgid(st);
+                    // Each MsgId is queued once: doresponse pushes its record to every configured
+                    // system. A later call for the same MsgId only brings Odin's product, which
+                    // GetUpload queues after Symphony's "1".
+                    if (!dic.ContainsKey(ms.MsgId)) dic.Add(ms.MsgId, ms);
+                    else if (ms.product != "") dic[ms.MsgId].product = ms.product;
+                }
             }
 
         }
@@ -2073,10 +2084,11 @@ namespace Reports.Data
         public void doresponse()
         {
             // The work runs on a thread-pool task, and the method returns before any inquiry
-            // finishes. Two overlapping calls would iterate the same shared dictionary without a
-            // lock.
+            // finishes. A call made while an earlier run is still going leaves the queue to that
+            // run, so no allocation is pushed twice; what is queued later waits for the next call.
             System.Threading.Tasks.Task.Run(() =>
             {
+                if (!System.Threading.Monitor.TryEnter(responseLock)) return;
                 try
                 {
                     if (variables.gmsgid != null)
@@ -2087,7 +2099,9 @@ namespace Reports.Data
                             // The values are copied with ToList before the loop, so the Remove
                             // calls below change the shared dictionary without breaking this
                             // enumeration.
-                            foreach (var kp in (variables.gmsgid.Values).ToList())
+                            List<Responsemgid> pending;
+                            lock (gmsgidLock) pending = (variables.gmsgid.Values).ToList();
+                            foreach (var kp in pending)
                             {
                                 var resd = GetRespose_nse(kp);
                                 // GetRespose_nse returns an empty string on a non-success status
@@ -2122,7 +2136,7 @@ namespace Reports.Data
                                                 // already gone, so when several trading-limit
                                                 // systems are configured, the repeated Remove calls
                                                 // for the same MsgId have no extra effect.
-                                                variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
                                             }
                                             if (odl != null)
                                             {
@@ -2133,7 +2147,7 @@ namespace Reports.Data
 
                                                     sim.sendodin(kp.client, kp.Amount.ToString(), kp.product);
                                                 }
-                                                variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
                                             }
 
 
@@ -2147,7 +2161,7 @@ namespace Reports.Data
 
                                                     sim.Sendsaraldeposit(kp.client, kp.Amount.ToString(), kp.product);
                                                 }
-                                                variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
                                             }
 
                                             if (dion != null)
@@ -2159,12 +2173,12 @@ namespace Reports.Data
 
                                                     sim.SendPacket(kp.client, kp.Amount.ToString());
                                                 }
-                                                variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
                                             }
                                         }
                                         else if (kp.Res.data.inquiryResponse[0].errCd == "01050103" || kp.Res.data.inquiryResponse[0].errCd == "01050104")
                                         {
-                                            variables.gmsgid.Remove(kp.MsgId);
+                                            lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
                                         }
 
                                     }
@@ -2177,6 +2191,10 @@ namespace Reports.Data
                 catch (Exception ex)
                 {
                     setmessge(ex.Message);
+                }
+                finally
+                {
+                    System.Threading.Monitor.Exit(responseLock);
                 }
             });
         }

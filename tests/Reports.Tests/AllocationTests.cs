@@ -66,10 +66,10 @@ namespace Reports.Tests
         static string Messages(frmAllocation form) => string.Join("\n", Control<ListBox>(form, "listBox1").Items.Cast<object>());
 
         /// <summary>An open allocation row of the day given (today by default), its export line built as the back office does.</summary>
-        static void Row(string client, string clgcorp, string cmcode, string action, string segto = "CM", int daysAgo = 0, string status = null)
+        static void Row(string client, string clgcorp, string cmcode, string action, string segto = "CM", int daysAgo = 0, string status = null, string segment = "CM")
         {
             DateTime day = DateTime.Now.AddDays(-daysAgo);
-            string export = day.ToString("dd-MMM-yyyy") + ",CM," + cmcode + ",90001,CP01," + client + ",C,1500,,,,,," + segto + "," + action;
+            string export = day.ToString("dd-MMM-yyyy") + "," + segment + "," + cmcode + ",90001,CP01," + client + ",C,1500,,,,,," + segto + "," + action;
             TestDb.Exec("insert into CCFUNDUPLOAD (clientcd, funddate, segfrom, segto, ucccode, clgcorp, cmcode, amount, deposit, export, expstatus, fundtype) values ('"
                 + client + "', to_date('" + day.ToString("dd/MM/yyyy HH:mm:ss") + "','dd/MM/yyyy hh24:mi:ss'), 'NEW', '" + segto + "', 'U" + client + "', '"
                 + clgcorp + "', '" + cmcode + "', 1500, 1500, '" + export + "', " + (status == null ? "null" : "'" + status + "'") + ", 'C')");
@@ -170,20 +170,23 @@ namespace Reports.Tests
         }
 
         [Fact]
-        public void TimerRunQueuesTheNseAllocationOnceThenMarksAndPushesItOnce()
+        public void TimerRunQueuesTheNseAllocationOnceThenMarksAndPushesItOnceWithOdinsProduct()
         {
             using (var form = Open("NSE", successAtNse: "Y"))
             {
                 LimitTests.Point("Odin@2024", LimitTests.Sinks);
-                Row("QU01", "NCL", "90001", "U");
+                Row("QU01", "NCL", "90001", "U", segment: "FO");
                 Call(form, "button1_Click", form, EventArgs.Empty);
                 Call(form, "doThingsup", form.GetData());
+                // The next run starts while this one is still inquiring.
+                Fund(form).doresponse();
                 for (int i = 0; i < 100 && !Journal("dion").Any(l => l.Contains("client=QU01 ")); i++) { Application.DoEvents(); Thread.Sleep(100); }
                 Application.DoEvents();
                 Assert.Equal("Process successfully", Stored("QU01")["expstatus"].ToString());
                 Assert.Contains("01050100", Messages(form));
                 Assert.DoesNotContain("same key", Messages(form));
                 foreach (string sink in LimitTests.Sinks) Assert.Single(Journal(sink.ToLower()), l => l.Contains("client=QU01 "));
+                Assert.Contains(" product=3 ", Journal("odin").Single(l => l.Contains("client=QU01 ")));
             }
         }
 
