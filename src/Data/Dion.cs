@@ -38,11 +38,12 @@ namespace Reports.Data
         /// </summary>
         public void SendPacket(string client_code, string payin)
         {
+            HttpClient httpClient = null;
             try
             {
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
 
-                var httpClient = new HttpClient();
+                httpClient = new HttpClient();
 
                 var request = new HttpRequestMessage(HttpMethod.Post, Requesturl);
 
@@ -97,6 +98,11 @@ namespace Reports.Data
                 {
                     clMessage("Symphony_" + ex.Message);
                 }
+            }
+            finally
+            {
+                if (httpClient != null)
+                    httpClient.Dispose();
             }
         }
     }

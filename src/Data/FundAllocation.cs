@@ -1000,7 +1000,7 @@ namespace Reports.Data
 
             string resdata = string.Empty;
 
-            // This HttpClient is not disposed and is created for every inquiry.
+            // A new HttpClient is created for every inquiry and disposed after it.
             var client = new HttpClient();
             try
             {
@@ -1053,6 +1053,10 @@ namespace Reports.Data
             {
                 setmessge(ex.Message);
                 LogWriter.Log(ex);
+            }
+            finally
+            {
+                client.Dispose();
             }
             return resdata;
         }
@@ -1283,6 +1287,7 @@ namespace Reports.Data
                 else
                 {
                     setmessge(httpWebResponse.StatusCode.ToString() + " " + httpWebResponse.StatusDescription.ToString());
+                    httpWebResponse.Close();
                 }
             }
             catch (Exception er)
@@ -1440,16 +1445,16 @@ namespace Reports.Data
         }
 
         /// <summary>
-        /// Posts an ORBIS allocation with the raw token and pushes on acceptance. This HttpClient
-        /// is not disposed.
+        /// Posts an ORBIS allocation with the raw token and pushes on acceptance.
         /// </summary>
         public void GetUpload_orbis(RequestFund_orbis data)
         {
             ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
 
+            HttpClient client = null;
             try
             {
-                var client = new HttpClient();
+                client = new HttpClient();
                 ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
                 client.DefaultRequestHeaders.Clear();
                 client.BaseAddress = new Uri(_BaseAddress);
@@ -1580,6 +1585,11 @@ namespace Reports.Data
             {
                 setmessge(er.Message);
                 LogWriter.WriteLog(er.Message);
+            }
+            finally
+            {
+                if (client != null)
+                    client.Dispose();
             }
 
         }

@@ -81,6 +81,7 @@ namespace Reports.Data
         /// </summary>
         public void sendodin(string tradingcode, string zamount, string product)
         {
+            reports.odin.UserCreationClient ws = null;
             try
             {
                 // The ODIN setting is '~'-separated: index 0 is used as the user, 1 as the
@@ -97,7 +98,7 @@ namespace Reports.Data
                     // "|68=*****|"; it only works while field 68 sits between two pipes.
                     string logkey = key.Replace("|68=" + userstrings[1] + "|", "|68=*****|");
 
-                    reports.odin.UserCreationClient ws = new reports.odin.UserCreationClient( "basicHttpBinding_UserCreation" );
+                    ws = new reports.odin.UserCreationClient( "basicHttpBinding_UserCreation" );
 
                     if (clMessage != null)
                     {
@@ -159,9 +160,11 @@ namespace Reports.Data
 
                     }
 
+                    ws.Close();
             }
             catch (Exception ex)
             {
+                if (ws != null) ws.Abort();
                 global::Reports.Logs.LogWriter.Log(ex);
                 global::Reports.Logs.LogWriter.WriteLog("odin_" + ex.Message + "\r\r" + (ex.InnerException != null ? ex.InnerException.Message : string.Empty));
                 if (clMessage != null)

@@ -98,9 +98,10 @@ namespace Reports.Data
             // OdinLimit.
             System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(SaralInfo.IgnoreCertificateErrorHandler);
 
+            HttpClient client = null;
             try
             {
-                HttpClient client = new HttpClient();
+                client = new HttpClient();
                 client.DefaultRequestHeaders.Clear();
                 client.BaseAddress = new Uri(_Saralbaseurl);
                 client.DefaultRequestHeaders.Add("Authorization", Auth);
@@ -143,6 +144,11 @@ namespace Reports.Data
 
                 global::Reports.Logs.LogWriter.WriteLog(ex.Message);
             }
+            finally
+            {
+                if (client != null)
+                    client.Dispose();
+            }
 
             return apistatus;
         }
@@ -159,9 +165,10 @@ namespace Reports.Data
 
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(SaralInfo.IgnoreCertificateErrorHandler);
 
+                HttpClient client = null;
                 try
                 {
-                    HttpClient client = new HttpClient();
+                    client = new HttpClient();
                     client.DefaultRequestHeaders.Clear();
                     client.BaseAddress = new Uri(_Saralbaseurl);
                     client.DefaultRequestHeaders.Add("Authorization", Auth);
@@ -214,6 +221,11 @@ namespace Reports.Data
                     }
 
                     global::Reports.Logs.LogWriter.WriteLog(ex.Message);
+                }
+                finally
+                {
+                    if (client != null)
+                        client.Dispose();
                 }
             }
         }

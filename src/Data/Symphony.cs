@@ -120,9 +120,10 @@ namespace Reports.Data
         {
             string Token = string.Empty;
 
+            HttpClient httpClient = null;
             try
             {
-                var httpClient = new HttpClient();
+                httpClient = new HttpClient();
 
                 var request = new HttpRequestMessage(HttpMethod.Post, LoginUrl);
 
@@ -186,6 +187,11 @@ namespace Reports.Data
                     clMessage("Symphony_" + ex.Message);
                 }
             }
+            finally
+            {
+                if (httpClient != null)
+                    httpClient.Dispose();
+            }
 
             return Token;
         }
@@ -197,11 +203,12 @@ namespace Reports.Data
         {
             string token = LoginSymphony();
 
+            HttpClient httpClient = null;
             try
             {
                 if (token != string.Empty)
                 {
-                    var httpClient = new HttpClient();
+                    httpClient = new HttpClient();
 
                     var request = new HttpRequestMessage(HttpMethod.Post, RequestUrl);
 
@@ -282,6 +289,11 @@ namespace Reports.Data
                     clMessage("Symphony_" + ex.Message);
                 }
             }
+            finally
+            {
+                if (httpClient != null)
+                    httpClient.Dispose();
+            }
         }
 
         /// <summary>
@@ -290,12 +302,13 @@ namespace Reports.Data
         /// </summary>
         public void SendConfirmation(string Message)
         {
+            HttpClient httpClient = null;
             try
             {
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
 
 
-                var httpClient = new HttpClient();
+                httpClient = new HttpClient();
 
                 // The webhook address comes from the CONFIRMURL setting, by default the broker's own.
                 var request = new HttpRequestMessage(HttpMethod.Post, ConfigurationManager.AppSettings["CONFIRMURL"] ?? "https://prd-api.broker.example/stocks-backend/api/v1/external/webhook");
@@ -342,6 +355,11 @@ namespace Reports.Data
                 {
                     clMessage("db-android__" + ex.Message);
                 }
+            }
+            finally
+            {
+                if (httpClient != null)
+                    httpClient.Dispose();
             }
         }
     }
