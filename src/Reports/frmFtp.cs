@@ -73,19 +73,19 @@ namespace Reports.Reports
             // If no segment button is checked, no segment text is appended.
             if (this.rbCM.Checked)
             {
-                cUrl = cUrl + "segment = CM";
+                cUrl = cUrl + "segment=CM";
             }
             else if (this.rbFO.Checked)
             {
-                cUrl = cUrl + "segment = FO";
+                cUrl = cUrl + "segment=FO";
             }
             else if (this.rbCUR.Checked)
             {
-                cUrl = cUrl + "segment = CD";
+                cUrl = cUrl + "segment=CD";
             }
             else if (this.rbCO.Checked)
             {
-                cUrl = cUrl + "segment = CO";
+                cUrl = cUrl + "segment=CO";
             }
             // Example: folder "reports" and filename "a.csv" append
             // "&folderPath=/reports&filename=/a.csv".

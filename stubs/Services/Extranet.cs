@@ -47,7 +47,7 @@ namespace Services
             return Reply.Json(new JObject { ["status"] = "success", ["token"] = token });
         }
 
-        // TYPE/list?segment = CM&folderPath=/FOLDER (as frmFtp.Geturl builds it), Bearer token.
+        // TYPE/list?segment=CM&folderPath=/FOLDER (as frmFtp.Geturl builds it), Bearer token.
         static Reply List(Request req)
         {
             string auth = req.Header("Authorization") ?? string.Empty;
@@ -59,7 +59,7 @@ namespace Services
             string raw = req.Http.RawUrl;
             var query = (raw.Contains("?") ? raw.Substring(raw.IndexOf('?') + 1) : string.Empty).Split('&')
                 .Select(p => Uri.UnescapeDataString(p).Split(new[] { '=' }, 2)).Where(p => p.Length == 2)
-                .ToDictionary(p => p[0].Trim(), p => p[1].Trim());
+                .ToDictionary(p => p[0], p => p[1]);
             string segment, folder;
             if (!query.TryGetValue("segment", out segment) || segment == string.Empty) return Error("segment missing", 400);
             if (!query.TryGetValue("folderPath", out folder) || folder.Contains("..")) return Error("folderPath missing or invalid", 400);

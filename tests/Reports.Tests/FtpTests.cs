@@ -39,6 +39,7 @@ namespace Reports.Tests
         public void CmListsTheRootFolderOfTheChosenType()
         {
             string common = PickCM("common", "Extr@123");
+            Assert.Contains("common/list?segment=CM&folderPath=/", common);
             Assert.Contains("\"Bhavcopy_09012026.csv\"", common);
             Assert.Contains("\"Reports\"", common);
             Assert.DoesNotContain("Obligation_M9001", common);
