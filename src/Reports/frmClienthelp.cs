@@ -43,8 +43,12 @@ namespace Reports.Reports
         private void gridView1_RowClick(object sender, RowClickEventArgs e)
         {
             // Columns[0] is PAR_CODE only while it stays first in the Columns collection. Clicking
-            // the auto-filter row also raises RowClick, and a null cell value would throw on
-            // ToString.
+            // the auto-filter row also raises RowClick, with a negative row handle and no client:
+            // the dialog stays open for the filter to be typed.
+            if (e.RowHandle < 0)
+            {
+                return;
+            }
             Dal.Clientcode = this.gridView1.GetRowCellValue(e.RowHandle, this.gridView1.Columns[0]).ToString();
             // Dal.Clientcode is left untouched when the dialog is closed without clicking a row.
             base.Close();

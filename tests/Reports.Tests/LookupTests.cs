@@ -43,6 +43,13 @@ namespace Reports.Tests
             var shown = grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value.ToString()).ToList();
             Assert.Equal(codes.OrderBy(c => c), shown.OrderBy(c => c));
 
+            // A click on the grid's auto-filter row (DevExpress's AutoFilterRowHandle) picks no client.
+            var view = form.GetType().GetField("gridView1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            view.GetType().GetMethod("OnRowClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[]
+                { new DevExpress.XtraGrid.Views.Grid.RowClickEventArgs(new MouseEventArgs(MouseButtons.Left, 1, 4, 4, 0), -2147483646) });
+            Assert.Equal(string.Empty, Dal.Clientcode);
+            Assert.True(form.Visible);
+
             var cell = grid.GetCellDisplayRectangle(1, 1, false);
             Click(grid, new Point(cell.X + 4, cell.Y + 4));
 
