@@ -43,7 +43,7 @@ namespace Reports.Reports
         private string reqtype = string.Empty;
         private string memid = string.Empty;
         private string vers = string.Empty;
-        public bool bStart = true;
+        public bool bStart = false;
         public frmAllocation(string param)
         {
             InitializeComponent();
@@ -146,7 +146,7 @@ namespace Reports.Reports
                     }
                     else
                     {
-                        if (!bw.IsBusy)
+                        if (bw.IsBusy)
                         {
                             if (bw.CancellationPending)
                                 return;
@@ -1389,7 +1389,7 @@ namespace Reports.Reports
 
         private void button4_Click(object sender, EventArgs e)
         {
-            HttpClient client1 = new HttpClient();
+            using HttpClient client1 = new HttpClient();
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;

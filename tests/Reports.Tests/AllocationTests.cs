@@ -84,6 +84,14 @@ namespace Reports.Tests
             return path;
         }
 
+        /// <summary>One tick of the TIMER period, as the screen's timer gives it, and the run it starts.</summary>
+        static void Tick(frmAllocation form)
+        {
+            frmAllocation.timereq = frmAllocation.timetosend;
+            typeof(frmAllocation).GetMethod("ATimer_Elapsed", Any).Invoke(form, new object[] { null, null });
+            for (int i = 0; i < 100 && Control<System.ComponentModel.BackgroundWorker>(form, "bw").IsBusy; i++) { Application.DoEvents(); Thread.Sleep(100); }
+        }
+
         static DataRow Stored(string client) => Dal.getTable("select expstatus, ackno from ccfundupload where clientcd='" + client + "'").Rows[0];
 
         static string[] Journal(string service) =>
@@ -160,8 +168,13 @@ namespace Reports.Tests
                 Row("TM02", "NCL", "90001", "U", daysAgo: 1);
                 Row("TM03", "NCL", "90001", "U", status: "Under Process");
                 Row("TM04", "ICCL", "3001", "A");
+                // A login refused first: the ticks before the login that succeeds don't stop the timer run.
+                Control<TextBox>(form, "txtkey").Text = "wrong-secret";
                 Call(form, "button1_Click", form, EventArgs.Empty);
-                Call(form, "doThingsup", form.GetData());
+                Tick(form);
+                Control<TextBox>(form, "txtkey").Text = "nse-coll-secret-6B3D20F8";
+                Call(form, "button1_Click", form, EventArgs.Empty);
+                Tick(form);
                 Assert.Equal("Under Process", Stored("TM01")["expstatus"].ToString());
                 Assert.Equal("", Stored("TM02")["expstatus"].ToString());
                 Assert.Single(Journal("nse-coll"), l => l.Contains("TM"));
