@@ -362,9 +362,10 @@ namespace Reports.Reports
         /// <summary>
         /// Loads a holding statement CSV into hs4, which is cleared first so an earlier file's data
         /// is not kept. Quotes are removed before splitting on commas, so a comma inside a quoted
-        /// field shifts the columns and fails the 14-field check.
+        /// field shifts the columns and fails the 14-field check. Returns false, after showing why,
+        /// when the file was not read whole; the caller then converts nothing.
         /// </summary>
-        private void LoadRecordsmcx(string filename)
+        private bool LoadRecordsmcx(string filename)
         {
             try
             {
@@ -412,8 +413,8 @@ namespace Reports.Reports
                                 // The period date comes from the file name, not from the rows. The
                                 // eight characters from index 14 of the name without extension
                                 // must be a ddMMyyyy date, so the name needs at least 22
-                                // characters. If it doesn't match, the exception is logged and the
-                                // rows read so far stay in hs4. The date is stored as dd-MM-yyyy.
+                                // characters. If it doesn't match, the error is logged and shown and
+                                // nothing is converted. The date is stored as dd-MM-yyyy.
                                 memberdata.lastWeekDay = DateTime.ParseExact(Path.GetFileNameWithoutExtension(filename).Substring(14, 8), "ddMMyyyy", CultureInfo.InvariantCulture).ToString("dd-MM-yyyy");
                                 memberdata.weekDay = recd[1];
 
@@ -453,9 +454,9 @@ namespace Reports.Reports
 
                         {
                             // A row without exactly 14 fields stops the load. Rows read before it
-                            // remain in hs4.
+                            // remain in hs4 but are not converted.
                             MessageBox.Show("File is not in proper format");
-                            return;
+                            return false;
                         }
                     }
                 }
@@ -464,10 +465,14 @@ namespace Reports.Reports
             {
 
                 LogWriter.Log(ex);
+                MessageBox.Show(ex.Message);
                 button3.Enabled = false;
+                return false;
             }
 
-            button3.Enabled = true;
+            // Upload stays off until the login.
+            button3.Enabled = hl != null && hl.IsLogin;
+            return true;
         }
 
         /// <summary>
@@ -776,10 +781,12 @@ namespace Reports.Reports
                     case "1N":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            LoadRecords(txtpath.Text);
-                            Convertfileshs();
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (LoadRecords(txtpath.Text))
+                            {
+                                Convertfileshs();
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
                         }
                         break;
@@ -812,10 +819,12 @@ namespace Reports.Reports
                     case "4N":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            LoadRecordsdaily(txtpath.Text);
-                            Convertfileshsdaily(Path.GetFileName(txtpath.Text));
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (LoadRecordsdaily(txtpath.Text))
+                            {
+                                Convertfileshsdaily(Path.GetFileName(txtpath.Text));
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
                         }
                         break;
@@ -833,10 +842,12 @@ namespace Reports.Reports
                     case "1M":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            LoadRecordsmcx(txtpath.Text);
-                            Convertfileshsmcx();
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (LoadRecordsmcx(txtpath.Text))
+                            {
+                                Convertfileshsmcx();
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
                         }
                         break;
@@ -867,10 +878,12 @@ namespace Reports.Reports
                     case "4M":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            LoadRecordsdaily(txtpath.Text);
-                            Convertfileshsdaily(txtpath.Text);
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (LoadRecordsdaily(txtpath.Text))
+                            {
+                                Convertfileshsdaily(txtpath.Text);
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
                         }
                         break;
@@ -894,7 +907,7 @@ namespace Reports.Reports
         /// same as LoadRecordsmcx: the MEMBER PAN header is skipped, exactly 14 fields are
         /// required, rows are grouped by the second column, and recId runs over the whole file.
         /// </summary>
-        private void LoadRecords(string filename)
+        private bool LoadRecords(string filename)
         {
             try
             {
@@ -971,7 +984,7 @@ namespace Reports.Reports
 
                         {
                             MessageBox.Show("File is not in proper format");
-                            return;
+                            return false;
                         }
                     }
                 }
@@ -980,17 +993,21 @@ namespace Reports.Reports
             {
 
                 LogWriter.Log(ex);
+                MessageBox.Show(ex.Message);
                 button3.Enabled = false;
+                return false;
             }
 
-            button3.Enabled = true;
+            // Upload stays off until the login.
+            button3.Enabled = hl != null && hl.IsLogin;
+            return true;
         }
 
         /// <summary>
         /// The daily holding loader fills hs3 keyed on the row date, with the same 14-field and
         /// grouping rules as the weekly loaders.
         /// </summary>
-        private void LoadRecordsdaily(string filename)
+        private bool LoadRecordsdaily(string filename)
         {
             try
             {
@@ -1067,7 +1084,7 @@ namespace Reports.Reports
 
                         {
                             MessageBox.Show("File is not in proper format");
-                            return;
+                            return false;
                         }
                     }
                 }
@@ -1076,10 +1093,14 @@ namespace Reports.Reports
             {
 
                 LogWriter.Log(ex);
+                MessageBox.Show(ex.Message);
                 button3.Enabled = false;
+                return false;
             }
 
-            button3.Enabled = true;
+            // Upload stays off until the login.
+            button3.Enabled = hl != null && hl.IsLogin;
+            return true;
         }
 
         /// <summary>
@@ -1242,7 +1263,8 @@ namespace Reports.Reports
             {
                 e.DrawBackground();
                 e.DrawFocusRectangle();
-                e.Graphics.DrawString(listBox1.Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds);
+                using (var brush = new SolidBrush(e.ForeColor))
+                    e.Graphics.DrawString(listBox1.Items[e.Index].ToString(), e.Font, brush, e.Bounds);
             }
         }
 
@@ -1267,7 +1289,8 @@ namespace Reports.Reports
             var fdlg = new OpenFileDialog();
             fdlg.InitialDirectory = _path;
             fdlg.ShowDialog();
-            if (cmbexch.SelectedValue == null || cmbfiletype.Text == string.Empty)
+            // A cancelled file dialog leaves FileName empty: nothing to upload.
+            if (fdlg.FileName == string.Empty || cmbexch.SelectedValue == null || cmbfiletype.Text == string.Empty)
             {
                 MessageBox.Show("Select Filepath , filetype and Exchange");
                 return;
@@ -1278,158 +1301,167 @@ namespace Reports.Reports
             cmbfiletype.Enabled = false;
             txtpath.Enabled = false;
             button4.Enabled = false;
-            // The type number passed to Geturl picks the endpoint. N and B daily files reuse 1 and
-            // 3, while M daily files use 4 and 5.
-            switch (cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue)
+            try
             {
-                case "1N":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfile(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "2N":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfile(fdlg.FileName, hl.Geturl("2"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "3N":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfile(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
+                // The type number passed to Geturl picks the endpoint. N and B daily files reuse
+                // 1 and 3, while M daily files use 4 and 5.
+                switch (cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue)
+                {
+                    case "1N":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfile(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "2N":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfile(fdlg.FileName, hl.Geturl("2"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "3N":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfile(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
 
 
-                    }
-                    break;
-                case "4N":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfile(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "5N":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfile(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "4N":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfile(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "5N":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfile(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
 
 
-                    }
-                    break;
-                case "1B":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilebse(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "2B":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilebse(fdlg.FileName, hl.Geturl("2"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "3B":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilebse(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "1B":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilebse(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "2B":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilebse(fdlg.FileName, hl.Geturl("2"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "3B":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilebse(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
 
 
-                    }
-                    break;
-                case "4B":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilebsedaily(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "5B":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilebsedaily(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "4B":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilebsedaily(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "5B":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilebsedaily(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
 
 
-                    }
-                    break;
-                case "1M":
-                    {
+                        }
+                        break;
+                    case "1M":
+                        {
 
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilemcx(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "2M":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilemcx(fdlg.FileName, hl.Geturl("2"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "3M":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilemcxbank(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-
-
-                    }
-                    break;
-                case "4M":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilemcxholddaily(fdlg.FileName, hl.Geturl("4"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
-                    }
-                    break;
-                case "5M":
-                    {
-                        Cursor.Current = Cursors.WaitCursor;
-                        uploadfilemcxbankdaily(fdlg.FileName, hl.Geturl("5"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
-                        MessageBox.Show("files Uploded" + fdlg.FileName);
-                        lbmsg("files Uploded" + fdlg.FileName);
-                        Cursor.Current = Cursors.Default;
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilemcx(fdlg.FileName, hl.Geturl("1"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "2M":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilemcx(fdlg.FileName, hl.Geturl("2"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "3M":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilemcxbank(fdlg.FileName, hl.Geturl("3"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
 
 
-                    }
-                    break;
+                        }
+                        break;
+                    case "4M":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilemcxholddaily(fdlg.FileName, hl.Geturl("4"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+                        }
+                        break;
+                    case "5M":
+                        {
+                            Cursor.Current = Cursors.WaitCursor;
+                            uploadfilemcxbankdaily(fdlg.FileName, hl.Geturl("5"), cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue);
+                            MessageBox.Show("files Uploded" + fdlg.FileName);
+                            lbmsg("files Uploded" + fdlg.FileName);
+                            Cursor.Current = Cursors.Default;
+
+
+                        }
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                // A refused or failed upload is shown, and the controls below are enabled again.
+                MessageBox.Show(ex.Message + "  " + (ex.InnerException != null ? ex.InnerException.Message : string.Empty));
+                LogWriter.Log(ex);
             }
             button3.Enabled = true;
             cmbfiletype.Enabled = true;
@@ -1454,7 +1486,7 @@ namespace Reports.Reports
                     {
                         UseDefaultCredentials = true,
                     };
-                    var client = new HttpClient(httpHandler);
+                    using var client = new HttpClient(httpHandler);
 
 
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/gzip"));
@@ -1514,7 +1546,7 @@ namespace Reports.Reports
                 if (File.Exists(filename))
                 {
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
 
                     // The date is the third '_'-separated part of the file name in ddMMyyyy form.
                     // This matches names written by the holding conversion: in
@@ -1565,7 +1597,7 @@ namespace Reports.Reports
                 if (File.Exists(filename))
                 {
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
 
                     // The same file-name date rule as the weekly upload, but only lastweekdate is
                     // sent.

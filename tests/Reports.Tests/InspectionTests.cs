@@ -125,5 +125,20 @@ namespace Reports.Tests
             Assert.Contains(count, reply);
             Assert.Contains(name + " by " + accounts[station]["memberCode"], Services.JournalText());
         }
+
+        [Fact]
+        public void Upload_refused_by_the_server_is_shown_and_the_screen_stays_usable()
+        {
+            TestDb.Exec("update weeklypara set eodbankbal='" + Services.Url + "mcx/none' where stn_code='M'");
+            string file = Path.Combine(Repo.TempDir(), "Bank_13122026.json");
+            File.WriteAllText(file, "{BankBalanceData:[{MemberPAN:ABCDE1234F,Bank Name:HDFC,Account No:1,Balance:500}]}");
+            Field<ComboBox>("cmbexch").SelectedValue = "M";
+            Ui.Answer(() => Call("GetLogin"));
+            Field<ComboBox>("cmbfiletype").Text = "3-Bank Account Balances";
+            var shown = Ui.Answer(() => Call("button3_Click", form, EventArgs.Empty), file);
+            Assert.Contains(shown, t => t.Contains("(404)"));
+            Assert.DoesNotContain(shown, t => t.StartsWith("files Uploded"));
+            Assert.True(Field<Button>("button3").Enabled && Field<Button>("button4").Enabled && Field<ComboBox>("cmbfiletype").Enabled);
+        }
     }
 }

@@ -138,6 +138,7 @@ namespace Reports.Tests
                 "ABCDE1234F,08-12-2026,IN30000110000002,BEN,C002,Sita Rao,AAAPR5678B,INE009A01021,EQ,INFOSYS,Shares,0,2.5,2.5",
                 "ABCDE1234F,07-12-2026,IN30000110000003,BEN,C003,Amit Shah,AAAPS9012C,INE040A01034,EQ,HDFCBANK,Shares,1.0006,0,1.0006");
             Assert.Contains("files converted " + path, SelectFile(form, "N", 1, path));
+            Assert.False(Get<Button>(form, "button3").Enabled, "Upload before the login");
             var first = JObject.Parse(Gunzip("ABCDE1234F_HS_13122026_01.txt.gz"));
             var second = JObject.Parse(Gunzip("ABCDE1234F_HS_13122026_02.txt.gz"));
             Assert.Equal("13-12-2026", (string)first["lastWeekDay"]);
@@ -152,17 +153,26 @@ namespace Reports.Tests
         }
 
         [Fact]
-        public void HoldingFileWithAShortRowStops()
+        public void HoldingFileWithAShortRowOrNoDateInItsNameIsNotConverted()
         {
             var form = Open();
-            string path = Write("ABCDE1234F_HS_14122026.csv", HoldingHeader,
-                "ABCDE1234F,07-12-2026,IN30000110000001,BEN,C001,Ravi Kumar,AAAPK1234A,INE002A01018,EQ,RELIANCE,Shares,10,5,15",
+            const string row = "ABCDE1234F,07-12-2026,IN30000110000001,BEN,C001,Ravi Kumar,AAAPK1234A,INE002A01018,EQ,RELIANCE,Shares,10,5,15";
+            string path = Write("ABCDE1234F_HS_14122026.csv", HoldingHeader, row,
                 "ABCDE1234F,07-12-2026,IN30000110000002,BEN,C002,Sita Rao,AAAPR5678B,INE009A01021,EQ,INFOSYS,Shares,0,2",
                 "ABCDE1234F,08-12-2026,IN30000110000003,BEN,C003,Amit Shah,AAAPS9012C,INE040A01034,EQ,HDFCBANK,Shares,1,0,1");
-            Assert.Contains("File is not in proper format", SelectFile(form, "M", 1, path));
-            var first = JObject.Parse(Gunzip("ABCDE1234F_HS_14122026_01.txt.gz"));
-            Assert.Single(first["holdingData"]);
-            Assert.False(File.Exists(Path.Combine(output, "ABCDE1234F_HS_14122026_02.txt.gz")));
+            var shown = SelectFile(form, "M", 1, path);
+            Assert.Contains("File is not in proper format", shown);
+            Assert.DoesNotContain("files converted " + path, shown);
+            Assert.Empty(Directory.GetFiles(output, "ABCDE1234F_HS_14122026*"));
+
+            // The period date is read from the name (PAN_HS_ddMMyyyy): without it the error is shown.
+            path = Write("ABCDE1234F_HS.csv", HoldingHeader, row);
+            foreach (string exch in new[] { "N", "M" })
+            {
+                shown = SelectFile(form, exch, 1, path);
+                Assert.DoesNotContain("files converted " + path, shown);
+                Assert.Contains(shown, t => t.Contains("length"));
+            }
             form.Close();
         }
 
