@@ -477,9 +477,10 @@ namespace Reports.Reports
 
         /// <summary>
         /// Converts a weekly bank balance CSV. The first line supplies the key names and must have
-        /// 9 columns. Each later row becomes one dictionary in BankBalanceData.
+        /// 9 columns. Each later row becomes one dictionary in BankBalanceData. Returns false,
+        /// after the message, for a file not in that format; the caller then reports nothing.
         /// </summary>
-        private void loadrecordseodmcx(string filename)
+        private bool loadrecordseodmcx(string filename)
         {
             var j = File.ReadAllLines(filename);
 
@@ -524,7 +525,7 @@ namespace Reports.Reports
 
                 {
                     MessageBox.Show("File is not in proper format");
-                    return;
+                    return false;
                 }
 
             }
@@ -567,13 +568,14 @@ namespace Reports.Reports
                 }
 
             }
+            return true;
         }
 
         /// <summary>
         /// The daily bank layout: the same reading rules as the weekly one, but with exactly 4
         /// columns.
         /// </summary>
-        private void loadrecordseodmcxdaily(string filename)
+        private bool loadrecordseodmcxdaily(string filename)
         {
 
             var j = File.ReadAllLines(filename);
@@ -610,7 +612,7 @@ namespace Reports.Reports
 
                 {
                     MessageBox.Show("File is not in proper format");
-                    return;
+                    return false;
                 }
 
             }
@@ -651,6 +653,7 @@ namespace Reports.Reports
                 }
 
             }
+            return true;
         }
 
         /// <summary>
@@ -808,9 +811,11 @@ namespace Reports.Reports
                     case "3N":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            loadrecordseod(txtpath.Text);
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (loadrecordseod(txtpath.Text))
+                            {
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
 
 
@@ -831,9 +836,11 @@ namespace Reports.Reports
                     case "5N":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            loadrecordseoddaily(txtpath.Text);
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (loadrecordseoddaily(txtpath.Text))
+                            {
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
 
 
@@ -867,9 +874,11 @@ namespace Reports.Reports
                     case "3M":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            loadrecordseodmcx(txtpath.Text);
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (loadrecordseodmcx(txtpath.Text))
+                            {
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
 
 
@@ -890,9 +899,11 @@ namespace Reports.Reports
                     case "5M":
                         {
                             Cursor.Current = Cursors.WaitCursor;
-                            loadrecordseodmcxdaily(txtpath.Text);
-                            MessageBox.Show("files converted " + txtpath.Text);
-                            lbmsg("files converted " + txtpath.Text);
+                            if (loadrecordseodmcxdaily(txtpath.Text))
+                            {
+                                MessageBox.Show("files converted " + txtpath.Text);
+                                lbmsg("files converted " + txtpath.Text);
+                            }
                             Cursor.Current = Cursors.Default;
 
 
@@ -1107,7 +1118,7 @@ namespace Reports.Reports
         /// Converts the weekly bank CSV: 9 header columns, one dictionary per row, and the first
         /// header stripped of dots.
         /// </summary>
-        private void loadrecordseod(string filename)
+        private bool loadrecordseod(string filename)
         {
             var j = File.ReadAllLines(filename);
 
@@ -1152,7 +1163,7 @@ namespace Reports.Reports
 
                 {
                     MessageBox.Show("File is not in proper format");
-                    return;
+                    return false;
                 }
 
             }
@@ -1162,7 +1173,7 @@ namespace Reports.Reports
 
 
                 File.WriteAllText(_path + @"\" + Path.GetFileNameWithoutExtension(filename) + ".txt", str);
-                return;
+                return true;
             }
 
 
@@ -1174,9 +1185,10 @@ namespace Reports.Reports
 
             fs.Write(buffer, 0, buffer.Length);
             fs.Close();
+            return true;
         }
 
-        private void loadrecordseoddaily(string filename)
+        private bool loadrecordseoddaily(string filename)
         {
             var j = File.ReadAllLines(filename);
 
@@ -1229,7 +1241,7 @@ namespace Reports.Reports
 
                 {
                     MessageBox.Show("File is not in proper format");
-                    return;
+                    return false;
                 }
 
             }
@@ -1239,7 +1251,7 @@ namespace Reports.Reports
 
 
                 File.WriteAllText(_path + @"\" + Path.GetFileNameWithoutExtension(filename) + ".txt", str);
-                return;
+                return true;
             }
 
 
@@ -1248,6 +1260,7 @@ namespace Reports.Reports
 
             fs.Write(buffer, 0, buffer.Length);
             fs.Close();
+            return true;
         }
 
 

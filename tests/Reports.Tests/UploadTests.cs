@@ -202,6 +202,9 @@ namespace Reports.Tests
             var row = JObject.Parse(Gunzip("BANKD_13122026.gz"))["BankBalanceData"][0];
             Assert.Equal("HDFC Bank", (string)row["Bank Name"]);
             Assert.Equal("1300.25", (string)row["Closing Balance"]);
+
+            string wrong = Write("BANKX_13122026.csv", "Date,Bank Name,Closing Balance", "13-12-2026,HDFC Bank,1300.25");
+            Assert.Equal(new[] { "File is not in proper format" }, SelectFile(form, "N", 3, wrong));
             form.Close();
         }
     }
