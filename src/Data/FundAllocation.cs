@@ -638,7 +638,7 @@ namespace Reports.Data
         {
             // The ServicePointManager protocol setting is process-wide, so every HttpClient and
             // HttpWebRequest in the process is affected, not just this one.
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
             try
             {
@@ -666,7 +666,7 @@ namespace Reports.Data
                     var response = task.Result;
                     // The body is read and reported before the status check, so error bodies reach
                     // the message handler too.
-                    setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                    setmessge(response.Content.ReadAsStringAsync().Result);
                     if (response.IsSuccessStatusCode)
                     {
 
@@ -727,7 +727,7 @@ namespace Reports.Data
 
         public void GetloginGlobe()
         {
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
             try
             {
                 using (var client = new HttpClient())
@@ -740,7 +740,7 @@ namespace Reports.Data
                     var task = client.PostAsync("GetToken", content1);
                     task.Wait();
                     var response = task.Result;
-                    setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                    setmessge(response.Content.ReadAsStringAsync().Result);
                     if (response.IsSuccessStatusCode)
                     {
 
@@ -801,7 +801,7 @@ namespace Reports.Data
 
         public void GetLoginICCL()
         {
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
             try
             {
@@ -822,7 +822,7 @@ namespace Reports.Data
                     task.Wait();
 
                     var response = task.Result;
-                    setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                    setmessge(response.Content.ReadAsStringAsync().Result);
                     if (response.IsSuccessStatusCode)
                     {
 
@@ -878,7 +878,7 @@ namespace Reports.Data
 
         public void GetLoginORBIS()
         {
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
             try
             {
                 using (var client = new HttpClient())
@@ -892,7 +892,7 @@ namespace Reports.Data
                     task.Wait();
 
                     var response = task.Result;
-                    setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                    setmessge(response.Content.ReadAsStringAsync().Result);
                     if (response.IsSuccessStatusCode)
                     {
 
@@ -1007,7 +1007,7 @@ namespace Reports.Data
 
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
                 // The status inquiry uses the absolute URL of the NSEINQURL setting (default NSE's
                 // address) rather than BaseAddress and fundalloc_inq.
@@ -1070,7 +1070,7 @@ namespace Reports.Data
         public void GetUpload(RequestFund data)
         {
 
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
             string urlResponseData = string.Empty;
 
@@ -1304,7 +1304,7 @@ namespace Reports.Data
         /// </summary>
         public void GetUpload_globe(RequestFund_Globe data)
         {
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
             try
             {
@@ -1321,7 +1321,7 @@ namespace Reports.Data
                     task.Wait();
 
                     var response = task.Result;
-                    setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                    setmessge(response.Content.ReadAsStringAsync().Result);
                     if (response.IsSuccessStatusCode)
                     {
 
@@ -1449,13 +1449,13 @@ namespace Reports.Data
         /// </summary>
         public void GetUpload_orbis(RequestFund_orbis data)
         {
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
 
             HttpClient client = null;
             try
             {
                 client = new HttpClient();
-                ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
                 client.DefaultRequestHeaders.Clear();
                 client.BaseAddress = new Uri(_BaseAddress);
                 client.DefaultRequestHeaders
@@ -1471,7 +1471,7 @@ namespace Reports.Data
                 task.Wait();
 
                 var response = task.Result;
-                setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                setmessge(response.Content.ReadAsStringAsync().Result);
                 if (response.IsSuccessStatusCode)
                 {
 
@@ -1601,7 +1601,7 @@ namespace Reports.Data
         /// </summary>
         public void GetUpload_iccl(RequestFund_ICCL data)
         {
-            ServicePointManager.SecurityProtocol = (SecurityProtocolType)(SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13);
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
             try
             {
                 using (var client = new HttpClient())
@@ -1623,7 +1623,7 @@ namespace Reports.Data
                     task.Wait();
 
                     var response = task.Result;
-                    setmessge(response.Content.ReadAsStringAsync().Result.ToString());
+                    setmessge(response.Content.ReadAsStringAsync().Result);
                     if (response.IsSuccessStatusCode)
                     {
 
@@ -1979,9 +1979,7 @@ namespace Reports.Data
         /// </summary>
         public bool GetValidateData(string Data)
         {
-            bool isValid = false;
-
-            return isValid;
+            return false;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Text;
-using global::Reports.Logs;
+using Reports.Logs;
 using Newtonsoft.Json.Linq;
 
 namespace Reports.Data

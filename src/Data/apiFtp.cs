@@ -1,7 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using global::Reports.Logs;
+using Reports.Logs;
 
 namespace Reports.Data
 {

@@ -49,7 +49,7 @@ namespace Reports.Data
                     // The timeout is 10 minutes and 1 second.
                     client.Timeout = new TimeSpan(0, 10, 1);
                     Dal.AddAppSettings("BSEPASSOWORD", _rlogin.password);
-                    var ln = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(_rlogin).ToString(), Encoding.UTF8, "application/json");
+                    var ln = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(_rlogin), Encoding.UTF8, "application/json");
 
                     client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                     client.DefaultRequestHeaders.TryAddWithoutValidation("Content-Type", "application/jso");
@@ -72,7 +72,7 @@ namespace Reports.Data
                     // Double quotes in the serialized login become single quotes before
                     // compression. This keeps the payload from clashing with the outer quotes
                     // added when the body is built.
-                    string c = CompressString(Newtonsoft.Json.JsonConvert.SerializeObject(_rlogin).ToString().Replace("\"", "'"));
+                    string c = CompressString(Newtonsoft.Json.JsonConvert.SerializeObject(_rlogin).Replace("\"", "'"));
                    
 
                     request.Headers.Add("Accept-Encoding", "gzip");
@@ -108,7 +108,7 @@ namespace Reports.Data
                         // The reply is decompressed by hand based on ContentEncoding.
                         // AutomaticDecompression is also set for gzip, and in that case the header
                         // is normally cleared, so this check applies mainly to deflate.
-                        Stream responseStream = responseStream = response.GetResponseStream();
+                        Stream responseStream = response.GetResponseStream();
                         if (response.ContentEncoding.ToLower().Contains("gzip"))
                             responseStream = new GZipStream(responseStream, CompressionMode.Decompress);
                         else if (response.ContentEncoding.ToLower().Contains("deflate"))

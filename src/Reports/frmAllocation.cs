@@ -598,7 +598,7 @@ namespace Reports.Reports
                         string respose = fund_alloc.GetRespose_nse(msg);
                         if (respose != string.Empty)
                         {
-                            msg.Res = JsonConvert.DeserializeObject<global::Reports.Data.ResponseData>(respose);
+                            msg.Res = JsonConvert.DeserializeObject<ResponseData>(respose);
                             if (msg.Res.messages.code == "01010000")
                             {
                                 if (msg.Res.data.inquiryResponse[0].errCd == "01050100")
@@ -949,7 +949,7 @@ namespace Reports.Reports
                 string[] data = line.Split(',');
                 if (data[14] == "U" || data[14] == "D")
                 {
-                    if (data[2].ToString() == "M50302")
+                    if (data[2] == "M50302")
                     {
                         if (variables.db1.HN.ContainsKey(ind))
                         {
@@ -1033,7 +1033,7 @@ namespace Reports.Reports
                 string[] data = line.Split(',');
                 if (data[14] == "A" || data[14] == "T")
                 {
-                    if (data[2].ToString() == "8090")
+                    if (data[2] == "8090")
                     {
                         if (variables.db1.HN.ContainsKey(ind))
                         {

@@ -328,7 +328,6 @@ namespace Reports.Reports
         /// </summary>
         private void Convertfileshs()
         {
-            var s = cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue;
             int bt1 = 1;
 
             foreach (var kmin in hold.hs2.Values)
@@ -435,9 +434,9 @@ namespace Reports.Reports
                             holding.securityType = recd[8].Trim();
                             holding.nameOfSecOrCommodity = recd[9].Trim();
                             holding.unitType = recd[10].Trim();
-                            holding.totalPldgQty = recd[11].Trim().ToString();
-                            holding.freeBalQty = recd[12].Trim().ToString();
-                            holding.totalQty = recd[13].Trim().ToString();
+                            holding.totalPldgQty = recd[11].Trim();
+                            holding.freeBalQty = recd[12].Trim();
+                            holding.totalQty = recd[13].Trim();
                             // recId is a running count over the whole file, not per member: the
                             // 1st, 2nd and 3rd data rows get 1, 2 and 3 even when they belong to
                             // different keys.
@@ -662,7 +661,6 @@ namespace Reports.Reports
         /// </summary>
         private void Convertfileshsdaily(string filename)
         {
-            var s = cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue;
             int bt1 = 1;
 
             foreach (var kmin in hold.hs3.Values)
@@ -1687,14 +1685,11 @@ namespace Reports.Reports
             // The multipart body is built by hand in memory: a leading CRLF and boundary line, the
             // part header, the raw file bytes, then the boundary line again.
             byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
-            string formdataTemplate = "\r\n--" + boundary +
-                                "\r\nContent-Disposition:  form-data; name=\"{0}\";\r\n\r\n{1}";
-
             string headerTemplate = "Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\n" +
                 " Content-Type: application/gzip" + "\r\n\r\n";
             memStream.Write(boundarybytes, 0, boundarybytes.Length);
 
-            if (!String.IsNullOrEmpty(filename.ToString()))
+            if (!String.IsNullOrEmpty(filename))
             {
 
                 wr.Method = "POST";
@@ -1733,24 +1728,23 @@ namespace Reports.Reports
                 rqstream.Write(tempBuffer, 0, tempBuffer.Length);
                 rqstream.Close();
             }
-            HttpWebResponse webResponse1 = (HttpWebResponse)wr.GetResponse();
-            Stream stream2 = webResponse1.GetResponseStream();
-            Stream Realstream = stream2;
-            if (webResponse1.ContentEncoding.ToLower().Contains("gzip"))
-                stream2 = new GZipStream(stream2, CompressionMode.Decompress);
-            else if (webResponse1.ContentEncoding.ToLower().Contains("deflate"))
-                stream2 = new DeflateStream(stream2, CompressionMode.Decompress);
+            HttpWebResponse response = (HttpWebResponse)wr.GetResponse();
+            Stream responseStream = response.GetResponseStream();
+            Stream rawStream = responseStream;
+            if (response.ContentEncoding.ToLower().Contains("gzip"))
+                responseStream = new GZipStream(responseStream, CompressionMode.Decompress);
+            else if (response.ContentEncoding.ToLower().Contains("deflate"))
+                responseStream = new DeflateStream(responseStream, CompressionMode.Decompress);
 
             // Encoding.Default is the machine's ANSI code page on .NET Framework, so the reply
             // text depends on that setting.
-            StreamReader reader2 = new StreamReader(stream2, Encoding.Default);
+            StreamReader reader = new StreamReader(responseStream, Encoding.Default);
 
-            string str = reader2.ReadToEnd();
+            string str = reader.ReadToEnd();
 
-            StreamReader re = new StreamReader(Realstream);
-            var end = re.ReadToEnd();
-            webResponse1.Close();
-            stream2.Close();
+            new StreamReader(rawStream).ReadToEnd();
+            response.Close();
+            responseStream.Close();
 
             // Only replies containing hdrCode are echoed to the list. Every reply is saved as
             // <name>_res.txt in the output folder.
@@ -1790,7 +1784,7 @@ namespace Reports.Reports
                 " Content-Type: application/octet-stream" + "\r\n\r\n";
             body.Write(separator, 0, separator.Length);
 
-            if (!String.IsNullOrEmpty(filename.ToString()))
+            if (!String.IsNullOrEmpty(filename))
             {
                 req.Method = "POST";
                 req.KeepAlive = true;
@@ -1929,7 +1923,7 @@ namespace Reports.Reports
                 " Content-Type: application/gzip" + "\r\n\r\n";
             body.Write(separator, 0, separator.Length);
 
-            if (!String.IsNullOrEmpty(filename.ToString()))
+            if (!String.IsNullOrEmpty(filename))
             {
                 req.Method = "POST";
                 req.KeepAlive = true;
@@ -2006,7 +2000,7 @@ namespace Reports.Reports
                 " Content-Type: application/octet-stream" + "\r\n\r\n";
             body.Write(separator, 0, separator.Length);
 
-            if (!String.IsNullOrEmpty(filename.ToString()))
+            if (!String.IsNullOrEmpty(filename))
             {
                 req.Method = "POST";
                 req.KeepAlive = true;
