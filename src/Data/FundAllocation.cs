@@ -97,13 +97,13 @@ namespace Reports.Data
             // least 4 fields, or indexing throws and the constructor fails.
             if (ConfigurationManager.AppSettings.AllKeys.Contains("SYMPHONY") && ConfigurationManager.AppSettings["SYMPHONY"].Length > 12)
             {
-                var ci = ConfigurationManager.AppSettings["SYMPHONY"].Split('~');
+                var entries = ConfigurationManager.AppSettings["SYMPHONY"].Split('~');
                 int i = 0;
-                symp = new Symphony[ci.Length];
-                foreach (var cj in ci)
+                symp = new Symphony[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split(',');
-                    symp[i] = new Symphony(ck[0], ck[1], ck[2], ck[3]);
+                    var fields = entry.Split(',');
+                    symp[i] = new Symphony(fields[0], fields[1], fields[2], fields[3]);
                     // Every sink's messages are routed through Symp_clMessage, which drops null or
                     // empty text before raising clMessage.
                     symp[i].clMessage += new Symphony.ClassMessage(Symp_clMessage);
@@ -116,13 +116,13 @@ namespace Reports.Data
 
                 // Odin entries are separated by '^' and their fields by '~', with at least 4
                 // fields each.
-                var cl = ConfigurationManager.AppSettings["ODIN"].Split('^');
+                var entries = ConfigurationManager.AppSettings["ODIN"].Split('^');
                 int i = 0;
-                odl = new OdinLimit[cl.Length];
-                foreach (var cj in cl)
+                odl = new OdinLimit[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split('~');
-                    odl[i] = new OdinLimit(ck[0], ck[1], ck[2], ck[3]);
+                    var fields = entry.Split('~');
+                    odl[i] = new OdinLimit(fields[0], fields[1], fields[2], fields[3]);
                     odl[i].clMessage += new OdinLimit.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -134,13 +134,13 @@ namespace Reports.Data
             if (ConfigurationManager.AppSettings.AllKeys.Contains("SARAL") && ConfigurationManager.AppSettings["SARAL"].Split('~').Length > 12)
             {
 
-                var sl = ConfigurationManager.AppSettings["SARAL"].Split('^');
+                var entries = ConfigurationManager.AppSettings["SARAL"].Split('^');
                 int i = 0;
-                srl = new SaralInfo[sl.Length];
-                foreach (var cj in sl)
+                srl = new SaralInfo[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split('~');
-                    srl[i] = new SaralInfo(ck[0], ck[1], ck[2]);
+                    var fields = entry.Split('~');
+                    srl[i] = new SaralInfo(fields[0], fields[1], fields[2]);
                     srl[i].clMessage += new SaralInfo.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -150,13 +150,13 @@ namespace Reports.Data
             {
 
                 // Only the first '~' field of each '^'-separated Dion entry is used.
-                var cl = ConfigurationManager.AppSettings["DION"].Split('^');
+                var entries = ConfigurationManager.AppSettings["DION"].Split('^');
                 int i = 0;
-                dion = new Dion[cl.Length];
-                foreach (var cj in cl)
+                dion = new Dion[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split('~');
-                    dion[i] = new Dion(ck[0]);
+                    var fields = entry.Split('~');
+                    dion[i] = new Dion(fields[0]);
                     dion[i].clMessage += new Dion.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -192,13 +192,13 @@ namespace Reports.Data
 
             if (ConfigurationManager.AppSettings.AllKeys.Contains("SYMPHONY") && ConfigurationManager.AppSettings["SYMPHONY"].Length > 12)
             {
-                var ci = ConfigurationManager.AppSettings["SYMPHONY"].Split('~');
+                var entries = ConfigurationManager.AppSettings["SYMPHONY"].Split('~');
                 int i = 0;
-                symp = new Symphony[ci.Length];
-                foreach (var cj in ci)
+                symp = new Symphony[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split(',');
-                    symp[i] = new Symphony(ck[0], ck[1], ck[2], ck[3]);
+                    var fields = entry.Split(',');
+                    symp[i] = new Symphony(fields[0], fields[1], fields[2], fields[3]);
                     symp[i].clMessage += new Symphony.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -207,13 +207,13 @@ namespace Reports.Data
             if (ConfigurationManager.AppSettings.AllKeys.Contains("ODIN") && ConfigurationManager.AppSettings["ODIN"].Length > 12)
             {
 
-                var cl = ConfigurationManager.AppSettings["ODIN"].Split('^');
+                var entries = ConfigurationManager.AppSettings["ODIN"].Split('^');
                 int i = 0;
-                odl = new OdinLimit[cl.Length];
-                foreach (var cj in cl)
+                odl = new OdinLimit[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split('~');
-                    odl[i] = new OdinLimit(ck[0], ck[1], ck[2], ck[3]);
+                    var fields = entry.Split('~');
+                    odl[i] = new OdinLimit(fields[0], fields[1], fields[2], fields[3]);
                     odl[i].clMessage += new OdinLimit.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -224,13 +224,13 @@ namespace Reports.Data
             if (ConfigurationManager.AppSettings.AllKeys.Contains("SARAL") && ConfigurationManager.AppSettings["SARAL"].Split('~').Length > 12)
             {
 
-                var sl = ConfigurationManager.AppSettings["SARAL"].Split('^');
+                var entries = ConfigurationManager.AppSettings["SARAL"].Split('^');
                 int i = 0;
-                srl = new SaralInfo[sl.Length];
-                foreach (var cj in sl)
+                srl = new SaralInfo[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split('~');
-                    srl[i] = new SaralInfo(ck[0], ck[1], ck[2]);
+                    var fields = entry.Split('~');
+                    srl[i] = new SaralInfo(fields[0], fields[1], fields[2]);
                     srl[i].clMessage += new SaralInfo.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -239,13 +239,13 @@ namespace Reports.Data
             if (ConfigurationManager.AppSettings.AllKeys.Contains("DION") && ConfigurationManager.AppSettings["DION"].Length > 12)
             {
 
-                var cl = ConfigurationManager.AppSettings["DION"].Split('^');
+                var entries = ConfigurationManager.AppSettings["DION"].Split('^');
                 int i = 0;
-                dion = new Dion[cl.Length];
-                foreach (var cj in cl)
+                dion = new Dion[entries.Length];
+                foreach (var entry in entries)
                 {
-                    var ck = cj.Split('~');
-                    dion[i] = new Dion(ck[0]);
+                    var fields = entry.Split('~');
+                    dion[i] = new Dion(fields[0]);
                     dion[i].clMessage += new Dion.ClassMessage(Symp_clMessage);
                     i += 1;
                 }
@@ -326,21 +326,21 @@ namespace Reports.Data
                     // NSE tokens are reused only while they are younger than 4844 seconds, about
                     // 80.7 minutes. Past that age, or when the token is empty, a fresh login is
                     // attempted.
-                    var tim = DateTime.Now.Subtract(LoginTime);
+                    var tokenAge = DateTime.Now.Subtract(LoginTime);
 
-                    if (AccessToken != null && AccessToken != string.Empty && tim.TotalSeconds < 4844)
+                    if (AccessToken != null && AccessToken != string.Empty && tokenAge.TotalSeconds < 4844)
                     {
                         token = AccessToken;
                     }
                     else
                     {
                         GetLogin();
-                        var tim1 = DateTime.Now.Subtract(LoginTime);
+                        var newTokenAge = DateTime.Now.Subtract(LoginTime);
 
                         // The check is repeated after GetLogin because a failed login leaves
                         // AccessToken and LoginTime as they were, so an expired token is not
                         // returned again.
-                        if (AccessToken != null && AccessToken != string.Empty && tim1.TotalSeconds < 4844)
+                        if (AccessToken != null && AccessToken != string.Empty && newTokenAge.TotalSeconds < 4844)
                         {
                             token = AccessToken;
                         }
@@ -654,12 +654,12 @@ namespace Reports.Data
                     client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Authorization());
                     client.DefaultRequestHeaders.Add("nonce", nonce());
 
-                    var content1 = new FormUrlEncodedContent(new[]
+                    var content = new FormUrlEncodedContent(new[]
                                         {
                             new KeyValuePair<string, string>("grant_type", "client_credentials")
                     });
 
-                    var task = client.PostAsync("coll-token", content1);
+                    var task = client.PostAsync("coll-token", content);
 
                     task.Wait();
 
@@ -736,8 +736,8 @@ namespace Reports.Data
                     client.BaseAddress = new Uri(_BaseAddress);
                     // GLOBE login sends only the password, wrapped in GlobeLogin, as JSON. The
                     // token comes back in AccessToken.
-                    var content1 = new StringContent(JsonConvert.SerializeObject(new GlobeLogin(_Password)), Encoding.UTF8, "application/json");
-                    var task = client.PostAsync("GetToken", content1);
+                    var content = new StringContent(JsonConvert.SerializeObject(new GlobeLogin(_Password)), Encoding.UTF8, "application/json");
+                    var task = client.PostAsync("GetToken", content);
                     task.Wait();
                     var response = task.Result;
                     setmessge(response.Content.ReadAsStringAsync().Result);
@@ -887,8 +887,8 @@ namespace Reports.Data
                     client.BaseAddress = new Uri(_BaseAddress);
                     // ORBIS login posts the user id and password as JSON. The token comes back in
                     // the token field.
-                    var content1 = new StringContent(JsonConvert.SerializeObject(new orbislogin(_UserId, _Password)), Encoding.UTF8, "application/json");
-                    var task = client.PostAsync("CIMAllocation/generateTokenID", content1);
+                    var content = new StringContent(JsonConvert.SerializeObject(new orbislogin(_UserId, _Password)), Encoding.UTF8, "application/json");
+                    var task = client.PostAsync("CIMAllocation/generateTokenID", content);
                     task.Wait();
 
                     var response = task.Result;
@@ -1111,10 +1111,10 @@ namespace Reports.Data
                             setmessge(urlResponseData);
                         }
                         LogWriter.WriteLog("NSE_RESPONSE_" + urlResponseData + " " + Microsoft.VisualBasic.DateAndTime.Now.ToString("dd-MM-yyyy HH:mm:ss"));
-                        var jbk = JsonConvert.DeserializeObject<ResponseData>(urlResponseData);
+                        var reply = JsonConvert.DeserializeObject<ResponseData>(urlResponseData);
                         // A status other than "SUCCESS" leaves the row untouched, and nothing is
                         // pushed.
-                        if (jbk.status == "SUCCESS")
+                        if (reply.status == "SUCCESS")
                         {
                             // The row is marked 'Under Process' with the msgId as ACKNO before any
                             // push. Only the first allocationRequest element is recorded and
@@ -1315,9 +1315,9 @@ namespace Reports.Data
                     client.DefaultRequestHeaders
                             .Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                    var content1 = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+                    var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
                     LogWriter.WriteLog(JsonConvert.SerializeObject(data));
-                    var task = client.PostAsync("Allocation", content1);
+                    var task = client.PostAsync("Allocation", content);
                     task.Wait();
 
                     var response = task.Result;
@@ -1329,10 +1329,10 @@ namespace Reports.Data
 
                         setmessge(result.Result);
                         LogWriter.WriteLog("GLOBE_RESPONSE_" + result.Result);
-                        var jbk = JsonConvert.DeserializeObject<uploadResponse>(result.Result);
+                        var reply = JsonConvert.DeserializeObject<uploadResponse>(result.Result);
                         // For GLOBE, only messagesCode "100100" counts as accepted. Any other code
                         // leaves the database row and the trading-limit systems untouched.
-                        if (jbk.messagesCode == "100100")
+                        if (reply.messagesCode == "100100")
                         {
                             getUpdate("GLOBE", data.data.msgId, data.data.allocationRequest[0].cliCode, data.data.allocationRequest[0].rowId, data.data.allocationRequest[0].amt);
                             if (symp != null)
@@ -1465,9 +1465,9 @@ namespace Reports.Data
                 // bare value.
                 client.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", GetToken());
 
-                var content1 = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
                 LogWriter.WriteLog(JsonConvert.SerializeObject(data));
-                var task = client.PostAsync("CIMAllocation/generateAllocationRequest", content1);
+                var task = client.PostAsync("CIMAllocation/generateAllocationRequest", content);
                 task.Wait();
 
                 var response = task.Result;
@@ -1478,10 +1478,10 @@ namespace Reports.Data
                     var result = response.Content.ReadAsStringAsync();
                     setmessge(result.Result);
                     LogWriter.WriteLog("ORBIS_RESPONSE_" + result.Result);
-                    var jbk = JsonConvert.DeserializeObject<UploadResponseorbis>(result.Result);
+                    var reply = JsonConvert.DeserializeObject<UploadResponseorbis>(result.Result);
                     // For ORBIS, an accepted upload has messages.code "00". The reqid is stored as
                     // ACKNO.
-                    if (jbk.messages.code == "00")
+                    if (reply.messages.code == "00")
                     {
                         getUpdate("ORBIS", data.reqid, data.allocationRequest[0].cliCode, data.allocationRequest[0].rowId, data.allocationRequest[0].amount);
                         if (symp != null)
@@ -1617,9 +1617,9 @@ namespace Reports.Data
 
                     client.DefaultRequestHeaders.Add("token", GetToken());
 
-                    var content1 = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
+                    var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
                     LogWriter.WriteLog(JsonConvert.SerializeObject(data));
-                    var task = client.PostAsync("api/ClientBifurcation/ClientBifurcationImport", content1);
+                    var task = client.PostAsync("api/ClientBifurcation/ClientBifurcationImport", content);
                     task.Wait();
 
                     var response = task.Result;
@@ -1632,12 +1632,12 @@ namespace Reports.Data
                         LogWriter.WriteLog("ICCL_RESPONSE_" + result.Result);
 
 
-                        var jbk = JsonConvert.DeserializeObject<uploadresponseiccl>(result.Result);
+                        var reply = JsonConvert.DeserializeObject<uploadresponseiccl>(result.Result);
 
                         // For ICCL, an empty errCode means accepted. A null errCode, for example
                         // when the field is absent from the JSON, does not equal "" and counts as
                         // not accepted.
-                        if (jbk.errCode == "")
+                        if (reply.errCode == "")
                         {
                             // The ICCL ACKNO is uniqueRefId, and only dlist[0] is recorded and
                             // pushed.
@@ -2109,28 +2109,28 @@ namespace Reports.Data
                             // enumeration.
                             List<Responsemgid> pending;
                             lock (gmsgidLock) pending = (variables.gmsgid.Values).ToList();
-                            foreach (var kp in pending)
+                            foreach (var msg in pending)
                             {
-                                var resd = GetRespose_nse(kp);
+                                var resd = GetRespose_nse(msg);
                                 // GetRespose_nse returns an empty string on a non-success status
                                 // or an exception, so those entries are skipped and kept for a
                                 // later run.
                                 if (resd != string.Empty)
                                 {
-                                    kp.Res = JsonConvert.DeserializeObject<ResponseData>(resd);
+                                    msg.Res = JsonConvert.DeserializeObject<ResponseData>(resd);
                                     // The row is marked 'Process successfully' only when the
                                     // inquiry itself returns this code. Otherwise the entry stays
                                     // queued and nothing is written to the database.
-                                    if (kp.Res.messages.code == "01010000")
+                                    if (msg.Res.messages.code == "01010000")
                                     {
-                                        getUpdateres("NSE", kp.MsgId);
+                                        getUpdateres("NSE", msg.MsgId);
                                         setmessge("1");
                                         // The trading-limit systems are pushed only when the first
                                         // inquiryResponse entry carries this errCd. Only the first
                                         // element is read, so an empty inquiryResponse array
                                         // throws here, the outer catch reports the message, and
                                         // the loop stops for every remaining entry.
-                                        if (kp.Res.data.inquiryResponse[0].errCd == "01050100")
+                                        if (msg.Res.data.inquiryResponse[0].errCd == "01050100")
                                         {
                                             if (symp != null)
                                             {
@@ -2138,13 +2138,13 @@ namespace Reports.Data
                                                 foreach (var sim in symp)
                                                 {
 
-                                                    sim.SendPacket(kp.client, kp.Amount);
+                                                    sim.SendPacket(msg.client, msg.Amount);
                                                 }
                                                 // Dictionary.Remove returns false when the key is
                                                 // already gone, so when several trading-limit
                                                 // systems are configured, the repeated Remove calls
                                                 // for the same MsgId have no extra effect.
-                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(msg.MsgId);
                                             }
                                             if (odl != null)
                                             {
@@ -2153,9 +2153,9 @@ namespace Reports.Data
                                                 foreach (var sim in odl)
                                                 {
 
-                                                    sim.sendodin(kp.client, kp.Amount.ToString(), kp.product);
+                                                    sim.sendodin(msg.client, msg.Amount.ToString(), msg.product);
                                                 }
-                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(msg.MsgId);
                                             }
 
 
@@ -2167,9 +2167,9 @@ namespace Reports.Data
                                                 foreach (var sim in srl)
                                                 {
 
-                                                    sim.Sendsaraldeposit(kp.client, kp.Amount.ToString(), kp.product);
+                                                    sim.Sendsaraldeposit(msg.client, msg.Amount.ToString(), msg.product);
                                                 }
-                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(msg.MsgId);
                                             }
 
                                             if (dion != null)
@@ -2179,14 +2179,14 @@ namespace Reports.Data
                                                 foreach (var sim in dion)
                                                 {
 
-                                                    sim.SendPacket(kp.client, kp.Amount.ToString());
+                                                    sim.SendPacket(msg.client, msg.Amount.ToString());
                                                 }
-                                                lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
+                                                lock (gmsgidLock) variables.gmsgid.Remove(msg.MsgId);
                                             }
                                         }
-                                        else if (kp.Res.data.inquiryResponse[0].errCd == "01050103" || kp.Res.data.inquiryResponse[0].errCd == "01050104")
+                                        else if (msg.Res.data.inquiryResponse[0].errCd == "01050103" || msg.Res.data.inquiryResponse[0].errCd == "01050104")
                                         {
-                                            lock (gmsgidLock) variables.gmsgid.Remove(kp.MsgId);
+                                            lock (gmsgidLock) variables.gmsgid.Remove(msg.MsgId);
                                         }
 
                                     }

@@ -184,9 +184,9 @@ namespace Reports.Data
         public static string jiffy(string jiff, string format)
         {
             CultureInfo culture = CultureInfo.InvariantCulture;
-            DateTime d11 = DateTime.ParseExact("01-01-1980", "dd-MM-yyyy", culture);
-            d11 = d11.AddSeconds(Convert.ToDouble(jiff));
-            return d11.ToString(format);
+            DateTime date = DateTime.ParseExact("01-01-1980", "dd-MM-yyyy", culture);
+            date = date.AddSeconds(Convert.ToDouble(jiff));
+            return date.ToString(format);
 
 
         }
@@ -194,32 +194,32 @@ namespace Reports.Data
         {
             string done = string.Empty;
             CultureInfo culture = CultureInfo.InvariantCulture;
-            DateTime d11 = DateTime.ParseExact("01-01-1980", "dd-MM-yyyy", culture);
-            d11 = d11.AddSeconds(Convert.ToDouble(jiff));
-            if (DateTime.DaysInMonth(d11.Year, d11.Month) - d11.Day >= 7)
+            DateTime date = DateTime.ParseExact("01-01-1980", "dd-MM-yyyy", culture);
+            date = date.AddSeconds(Convert.ToDouble(jiff));
+            if (DateTime.DaysInMonth(date.Year, date.Month) - date.Day >= 7)
             {
-                if (d11.Month == 10)
+                if (date.Month == 10)
                 {
-                    done = d11.ToString("yy") + "O" + d11.ToString("dd");
+                    done = date.ToString("yy") + "O" + date.ToString("dd");
                 }
-                else if (d11.Month == 11)
+                else if (date.Month == 11)
                 {
-                    done = d11.ToString("yy") + "N" + d11.ToString("dd");
+                    done = date.ToString("yy") + "N" + date.ToString("dd");
                 }
-                else if (d11.Month == 12)
+                else if (date.Month == 12)
                 {
-                    done = d11.ToString("yy") + "D" + d11.ToString("dd");
+                    done = date.ToString("yy") + "D" + date.ToString("dd");
                 }
                 else
                 {
-                    done = d11.ToString("yyMdd");
+                    done = date.ToString("yyMdd");
                 }
 
 
             }
             else
             {
-                done = d11.ToString("yyMMM").ToUpper();
+                done = date.ToString("yyMMM").ToUpper();
             }
 
             return done;
@@ -247,8 +247,8 @@ namespace Reports.Data
         public static string tradeTime(string jiff, string format)
         {
             CultureInfo culture = CultureInfo.InvariantCulture;
-            DateTime d11 = DateTime.ParseExact("01-01-1980", "dd-MM-yyyy", culture);
-            return d11.AddSeconds(Convert.ToDouble(jiff) / 65536d).ToString(format);
+            DateTime date = DateTime.ParseExact("01-01-1980", "dd-MM-yyyy", culture);
+            return date.AddSeconds(Convert.ToDouble(jiff) / 65536d).ToString(format);
 
 
         }
@@ -265,9 +265,9 @@ namespace Reports.Data
         private string _product;
         private string _Response;
 
-        public Responsemgid(string s1)
+        public Responsemgid(string record)
         {
-            string[] str = s1.Split(',');
+            string[] str = record.Split(',');
             _MsgId = str[0].Trim();
             _client = str[1].Trim();
             _Segment = str[2].Trim();

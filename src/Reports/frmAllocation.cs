@@ -695,11 +695,11 @@ namespace Reports.Reports
             }
             else if (Apitype == "ORBIS")
             {
-                foreach (var ficcl in variables.db3.HN)
+                foreach (var forbis in variables.db3.HN)
                 {
                     if (ConfigurationManager.AppSettings["BYPASSEXCH"] != "Y")
                     {
-                        fund_alloc.GetUpload_orbis(ficcl.Value);
+                        fund_alloc.GetUpload_orbis(forbis.Value);
                     }
                 }
             }
@@ -735,11 +735,11 @@ namespace Reports.Reports
                 }
             }
         }
-        private void loadfromhttp(string Filename)
+        private void loadfromhttp(string records)
         {
-            if (Filename != string.Empty)
+            if (records != string.Empty)
             {
-                string[] lines = Filename.Split('^');
+                string[] lines = records.Split('^');
                 if (Apitype == "NSE")
                 {
                     loadrecords(lines);

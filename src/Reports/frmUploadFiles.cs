@@ -328,32 +328,32 @@ namespace Reports.Reports
         /// </summary>
         private void Convertfileshs()
         {
-            int bt1 = 1;
+            int fileNo = 1;
 
-            foreach (var kmin in hold.hs2.Values)
+            foreach (var memberBatch in hold.hs2.Values)
             {
 
 
-                foreach (var memberdata in kmin.HN.Values)
+                foreach (var memberdata in memberBatch.HN.Values)
                 {
 
                     // Only the 1M combination writes plain JSON. Every other combination writes
                     // gzip with .txt.gz appended.
                     if (cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue == "1M")
                     {
-                        File.WriteAllText(_path + @"\" + memberdata.memberPan.ToUpper() + "_HS_" + memberdata.lastWeekDay.Replace("-", "") + "_" + bt1.ToString("00") + ".txt", JsonConvert.SerializeObject(memberdata));
+                        File.WriteAllText(_path + @"\" + memberdata.memberPan.ToUpper() + "_HS_" + memberdata.lastWeekDay.Replace("-", "") + "_" + fileNo.ToString("00") + ".txt", JsonConvert.SerializeObject(memberdata));
                     }
                     else
                     {
-                        var fs = File.Create(_path + @"\" + memberdata.memberPan.ToUpper() + "_HS_" + memberdata.lastWeekDay.Replace("-", "") + "_" + bt1.ToString("00") + ".txt" + ".gz");
+                        var fs = File.Create(_path + @"\" + memberdata.memberPan.ToUpper() + "_HS_" + memberdata.lastWeekDay.Replace("-", "") + "_" + fileNo.ToString("00") + ".txt" + ".gz");
                         var buffer = Zip(JsonConvert.SerializeObject(memberdata));
 
                         fs.Write(buffer, 0, buffer.Length);
                         fs.Close();
                     }
                 }
-                // bt1 counts hs2 keys, not members, so each key's files get their own suffix.
-                bt1++;
+                // fileNo counts hs2 keys, not members, so each key's files get their own suffix.
+                fileNo++;
             }
 
         }
@@ -368,10 +368,10 @@ namespace Reports.Reports
         {
             try
             {
-                var j = File.ReadAllLines(filename);
+                var lines = File.ReadAllLines(filename);
                 int cnt;
 
-                int batch = 1;
+                int recordNo = 1;
 
                 if (hold.hs4 == null)
                 {
@@ -385,9 +385,9 @@ namespace Reports.Reports
 
                 Memberdatamcx memberdata = new Memberdatamcx();
 
-                foreach (string i in j)
+                foreach (string line in lines)
                 {
-                    var recd = i.Replace(@"""", "").Split(',');
+                    var recd = line.Replace(@"""", "").Split(',');
 
                     // The header row is skipped when its first field equals MEMBER PAN, ignoring
                     // case.
@@ -440,11 +440,11 @@ namespace Reports.Reports
                             // recId is a running count over the whole file, not per member: the
                             // 1st, 2nd and 3rd data rows get 1, 2 and 3 even when they belong to
                             // different keys.
-                            holding.recId = batch.ToString();
+                            holding.recId = recordNo.ToString();
                             // Every MCX holding row is sent with action A.
                             holding.action = "A";
 
-                            batch++;
+                            recordNo++;
 
 
                             memberdata.holdingData.Add(holding);
@@ -481,7 +481,7 @@ namespace Reports.Reports
         /// </summary>
         private bool loadrecordseodmcx(string filename)
         {
-            var j = File.ReadAllLines(filename);
+            var lines = File.ReadAllLines(filename);
 
             bool first = true;
 
@@ -490,14 +490,14 @@ namespace Reports.Reports
 
             bankdata.BankBalanceData = new List<Dictionary<string, string>>();
 
-            foreach (string i in j)
+            foreach (string line in lines)
             {
                 if (first == true)
                 {
                     // heads is set once, so a header with the wrong column count fails on the
                     // first data row and nothing is written. A file with only a header writes an
                     // empty list.
-                    heads = i.Split(',');
+                    heads = line.Split(',');
                     first = false;
 
                 }
@@ -505,7 +505,7 @@ namespace Reports.Reports
                 {
                     Dictionary<string, string> dstr = new Dictionary<string, string>();
 
-                    var bnkdtl = (i.Split(','));
+                    var bnkdtl = (line.Split(','));
                     // Dots are removed from the first header name only. Rows with fewer than 9
                     // fields throw, and duplicate header names throw on Add.
                     dstr.Add(heads[0].Replace(".", "").Trim(), bnkdtl[0].Trim());
@@ -577,7 +577,7 @@ namespace Reports.Reports
         private bool loadrecordseodmcxdaily(string filename)
         {
 
-            var j = File.ReadAllLines(filename);
+            var lines = File.ReadAllLines(filename);
 
             bool first = true;
 
@@ -586,11 +586,11 @@ namespace Reports.Reports
 
             bankdata.BankBalanceData = new List<Dictionary<string, string>>();
 
-            foreach (string i in j)
+            foreach (string line in lines)
             {
                 if (first == true)
                 {
-                    heads = i.Split(',');
+                    heads = line.Split(',');
                     first = false;
 
                 }
@@ -598,7 +598,7 @@ namespace Reports.Reports
                 {
                     Dictionary<string, string> dstr = new Dictionary<string, string>();
 
-                    var bnkdtl = (i.Split(','));
+                    var bnkdtl = (line.Split(','));
                     dstr.Add(heads[0].Replace(".", "").Trim(), bnkdtl[0].Trim());
                     dstr.Add(heads[1].Trim(), bnkdtl[1].Trim());
                     dstr.Add(heads[2].Trim(), bnkdtl[2].Trim());
@@ -661,13 +661,13 @@ namespace Reports.Reports
         /// </summary>
         private void Convertfileshsdaily(string filename)
         {
-            int bt1 = 1;
+            int fileNo = 1;
 
-            foreach (var kmin in hold.hs3.Values)
+            foreach (var memberBatch in hold.hs3.Values)
             {
 
 
-                foreach (var memberdata in kmin.HN.Values)
+                foreach (var memberdata in memberBatch.HN.Values)
                 {
 
                     if (cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue == "1M")
@@ -685,7 +685,7 @@ namespace Reports.Reports
                         fs.Close();
                     }
                 }
-                bt1++;
+                fileNo++;
             }
 
         }
@@ -695,18 +695,18 @@ namespace Reports.Reports
         /// </summary>
         private void Convertfileshsmcx()
         {
-            int bt1 = 1;
+            int fileNo = 1;
 
 
-            foreach (var kmin in hold.hs4.Values)
+            foreach (var memberBatch in hold.hs4.Values)
             {
 
 
-                foreach (var memberdata in kmin.HN.Values)
+                foreach (var memberdata in memberBatch.HN.Values)
                 {
 
 
-                    var fs = File.Create(_path + @"\" + memberdata.memberPan.ToUpper() + "_HS_" + memberdata.lastWeekDay.Replace("-", "") + "_" + bt1.ToString("00") + ".txt" + ".gz");
+                    var fs = File.Create(_path + @"\" + memberdata.memberPan.ToUpper() + "_HS_" + memberdata.lastWeekDay.Replace("-", "") + "_" + fileNo.ToString("00") + ".txt" + ".gz");
 
                     var buffer = Zip(JsonConvert.SerializeObject(memberdata));
 
@@ -714,7 +714,7 @@ namespace Reports.Reports
                     fs.Close();
 
                 }
-                bt1++;
+                fileNo++;
             }
 
         }
@@ -724,14 +724,14 @@ namespace Reports.Reports
         /// </summary>
         private void Convertfileshsmcx(string filename)
         {
-            int bt1 = 1;
+            int fileNo = 1;
 
 
-            foreach (var kmin in hold.hs4.Values)
+            foreach (var memberBatch in hold.hs4.Values)
             {
 
 
-                foreach (var memberdata in kmin.HN.Values)
+                foreach (var memberdata in memberBatch.HN.Values)
 
                 {
 
@@ -743,7 +743,7 @@ namespace Reports.Reports
                     fs.Close();
 
                 }
-                bt1++;
+                fileNo++;
             }
 
         }
@@ -775,8 +775,8 @@ namespace Reports.Reports
                     return;
                 }
 
-                var pm = cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue;
-                switch (pm)
+                var fileKey = cmbfiletype.Text.Substring(0, 1) + cmbexch.SelectedValue;
+                switch (fileKey)
                 {
 
                     case "1N":
@@ -920,10 +920,10 @@ namespace Reports.Reports
         {
             try
             {
-                var j = File.ReadAllLines(filename);
+                var lines = File.ReadAllLines(filename);
                 int cnt;
 
-                int batch = 1;
+                int recordNo = 1;
 
                 if (hold.hs2 == null)
                 {
@@ -937,9 +937,9 @@ namespace Reports.Reports
 
                 Memberdata memberdata = new Memberdata();
 
-                foreach (string i in j)
+                foreach (string line in lines)
                 {
-                    var recd = i.Replace(@"""", "").Split(',');
+                    var recd = line.Replace(@"""", "").Split(',');
 
                     if (recd[0].ToUpper() != "Member PAN".ToUpper())
                     {
@@ -982,9 +982,9 @@ namespace Reports.Reports
                             holding.totalPldgQty = decimal.Parse(recd[11].Trim(), CultureInfo.InvariantCulture);
                             holding.freeBalQty = decimal.Parse(recd[12].Trim(), CultureInfo.InvariantCulture);
                             holding.totalQty = decimal.Parse(recd[13].Trim(), CultureInfo.InvariantCulture);
-                            holding.recId = batch.ToString();
+                            holding.recId = recordNo.ToString();
 
-                            batch++;
+                            recordNo++;
 
 
                             memberdata.holdingData.Add(holding);
@@ -1020,10 +1020,10 @@ namespace Reports.Reports
         {
             try
             {
-                var j = File.ReadAllLines(filename);
+                var lines = File.ReadAllLines(filename);
                 int cnt;
 
-                int batch = 1;
+                int recordNo = 1;
 
                 if (hold.hs3 == null)
                 {
@@ -1037,9 +1037,9 @@ namespace Reports.Reports
 
                 Memberdatadaily memberdata = new Memberdatadaily();
 
-                foreach (string i in j)
+                foreach (string line in lines)
                 {
-                    var recd = i.Replace(@"""", "").Split(',');
+                    var recd = line.Replace(@"""", "").Split(',');
 
                     if (recd[0].ToUpper() != "Member PAN".ToUpper())
                     {
@@ -1082,9 +1082,9 @@ namespace Reports.Reports
                             holding.totalPldgQty = decimal.Parse(recd[11].Trim(), CultureInfo.InvariantCulture);
                             holding.freeBalQty = decimal.Parse(recd[12].Trim(), CultureInfo.InvariantCulture);
                             holding.totalQty = decimal.Parse(recd[13].Trim(), CultureInfo.InvariantCulture);
-                            holding.recId = batch.ToString();
+                            holding.recId = recordNo.ToString();
 
-                            batch++;
+                            recordNo++;
 
 
                             memberdata.holdingData.Add(holding);
@@ -1118,7 +1118,7 @@ namespace Reports.Reports
         /// </summary>
         private bool loadrecordseod(string filename)
         {
-            var j = File.ReadAllLines(filename);
+            var lines = File.ReadAllLines(filename);
 
             bool first = true;
 
@@ -1127,11 +1127,11 @@ namespace Reports.Reports
 
             bankdata.BankBalanceData = new List<Dictionary<string, string>>();
 
-            foreach (string i in j)
+            foreach (string line in lines)
             {
                 if (first == true)
                 {
-                    heads = i.Split(',');
+                    heads = line.Split(',');
                     first = false;
 
                 }
@@ -1139,7 +1139,7 @@ namespace Reports.Reports
                 {
                     Dictionary<string, string> dstr = new Dictionary<string, string>();
 
-                    var bnkdtl = (i.Split(','));
+                    var bnkdtl = (line.Split(','));
                     dstr.Add(heads[0].Replace(".", "").Trim(), bnkdtl[0].Trim().Replace("\"", ""));
                     dstr.Add(heads[1].Trim(), bnkdtl[1].Trim());
                     dstr.Add(heads[2].Trim(), bnkdtl[2].Trim());
@@ -1188,7 +1188,7 @@ namespace Reports.Reports
 
         private bool loadrecordseoddaily(string filename)
         {
-            var j = File.ReadAllLines(filename);
+            var lines = File.ReadAllLines(filename);
 
             bool first = true;
 
@@ -1197,11 +1197,11 @@ namespace Reports.Reports
 
             bankdata.BankBalanceData = new List<Dictionary<string, string>>();
 
-            foreach (string i in j)
+            foreach (string line in lines)
             {
                 if (first == true)
                 {
-                    heads = i.Split(',');
+                    heads = line.Split(',');
                     first = false;
 
                 }
@@ -1209,7 +1209,7 @@ namespace Reports.Reports
                 {
                     Dictionary<string, string> dstr = new Dictionary<string, string>();
 
-                    var bnkdtl = (i.Split(','));
+                    var bnkdtl = (line.Split(','));
                     dstr.Add(heads[0].Replace(".", "").Trim(), bnkdtl[0].Trim());
                     dstr.Add(heads[1].Trim(), bnkdtl[1].Trim());
                     dstr.Add(heads[2].Trim(), bnkdtl[2].Trim());
