@@ -240,9 +240,9 @@ namespace Reports.Data
             return "ERROR";
         }
         public static Data_batch db = null;
-        public static Data_batch_Globe db1 = null;
-        public static Data_batch_ICCL db2 = null;
-        public static Data_batch_ORBIS db3 = null;
+        public static Data_batch_Globe dbGlobe = null;
+        public static Data_batch_ICCL dbIccl = null;
+        public static Data_batch_ORBIS dbOrbis = null;
         public static Dictionary<string, Responsemgid> gmsgid = null;
         public static string tradeTime(string jiff, string format)
         {

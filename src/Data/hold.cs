@@ -10,16 +10,16 @@ namespace Reports.Data
     /// <summary>
     /// What the Upload Data screen shares between holding, LoginRequest and the loaders: the
     /// logged-in station, its key and API version, and the holding statements read from the last
-    /// file (hs2 weekly, hs3 daily, hs4 MCX weekly).
+    /// file (weekly, daily, MCX weekly).
     /// </summary>
     public static class hold
     {
         public static string Version;
         public static string Exchg;
         public static string key;
-        public static Dictionary<string, Memberdata_batch> hs2;
-        public static Dictionary<string, Memberdata_batch_daily> hs3;
-        public static Dictionary<string, Memberdata_batchmcx> hs4;
+        public static Dictionary<string, Memberdata_batch> hsWeekly;
+        public static Dictionary<string, Memberdata_batch_daily> hsDaily;
+        public static Dictionary<string, Memberdata_batchmcx> hsMcx;
 
         /// <summary>
         /// The login password's encryption, one rule for all three exchanges (the inspection

@@ -3,7 +3,7 @@ using Reports.Data;
 
 namespace Reports.InsData
 {
-    /// <summary>One batch of daily holding statements, keyed by batch number (hold.hs3).</summary>
+    /// <summary>One batch of daily holding statements, keyed by batch number (hold.hsDaily).</summary>
     public class Memberdata_batch_daily
     {
         public Memberdata_batch_daily()

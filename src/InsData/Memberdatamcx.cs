@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Reports.InsData
 {
-    /// <summary>One batch of MCX weekly holding statements, keyed by batch number (hold.hs4).</summary>
+    /// <summary>One batch of MCX weekly holding statements, keyed by batch number (hold.hsMcx).</summary>
     public class Memberdata_batchmcx
     {
         public Memberdata_batchmcx()

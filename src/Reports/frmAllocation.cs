@@ -667,7 +667,7 @@ namespace Reports.Reports
             }
             else if (Apitype == "GLOBE")
             {
-                foreach (var fglobe in variables.db1.HN)
+                foreach (var fglobe in variables.dbGlobe.HN)
                 {
                     if (ConfigurationManager.AppSettings["BYPASSEXCH"] == "Y")
                     {
@@ -681,7 +681,7 @@ namespace Reports.Reports
             }
             else if (Apitype == "ICCL")
             {
-                foreach (var ficcl in variables.db2.HN)
+                foreach (var ficcl in variables.dbIccl.HN)
                 {
                     if (ConfigurationManager.AppSettings["BYPASSEXCH"] == "Y")
                     {
@@ -695,7 +695,7 @@ namespace Reports.Reports
             }
             else if (Apitype == "ORBIS")
             {
-                foreach (var forbis in variables.db3.HN)
+                foreach (var forbis in variables.dbOrbis.HN)
                 {
                     if (ConfigurationManager.AppSettings["BYPASSEXCH"] != "Y")
                     {
@@ -850,13 +850,13 @@ namespace Reports.Reports
         private void loadrecords_ICCL(string[] lines)
         {
             //reset list
-            if (variables.db2 == null)
+            if (variables.dbIccl == null)
             {
-                variables.db2 = new Data_batch_ICCL();
+                variables.dbIccl = new Data_batch_ICCL();
             }
             else
             {
-                variables.db2.HN.Clear();
+                variables.dbIccl.HN.Clear();
             }
             int batchsize = Convert.ToInt32(txtBatch.Text);
             int ind = 0;
@@ -866,7 +866,7 @@ namespace Reports.Reports
                 string[] data = line.Split(',');
                 if (data[14] == "A" || data[14] == "T")
                 {
-                    if (variables.db2.HN.ContainsKey(ind))
+                    if (variables.dbIccl.HN.ContainsKey(ind))
                     {
                         DataRec alloc = new DataRec();
                         alloc.curDate = data[0];
@@ -900,7 +900,7 @@ namespace Reports.Reports
                         reqdata.ver = fund_alloc.Version;
                         reqdata.uniqueRefId = DateTime.Now.ToString("yyyyMMdd") + memid + DateTime.Now.ToString("HHmmss");
                         Thread.Sleep(1000);
-                        variables.db2.HN.Add(ind, reqdata);
+                        variables.dbIccl.HN.Add(ind, reqdata);
                         DataRec alloc = new DataRec();
                         alloc.curDate = data[0];
                         alloc.segment = data[1];
@@ -933,13 +933,13 @@ namespace Reports.Reports
         private void loadrecords_globe(string[] lines)
         {
             //reset list
-            if (variables.db1 == null)
+            if (variables.dbGlobe == null)
             {
-                variables.db1 = new Data_batch_Globe();
+                variables.dbGlobe = new Data_batch_Globe();
             }
             else
             {
-                variables.db1.HN.Clear();
+                variables.dbGlobe.HN.Clear();
             }
             int batchsize = Convert.ToInt32(txtBatch.Text);
             int ind = 0;
@@ -951,7 +951,7 @@ namespace Reports.Reports
                 {
                     if (data[2] == "M50302")
                     {
-                        if (variables.db1.HN.ContainsKey(ind))
+                        if (variables.dbGlobe.HN.ContainsKey(ind))
                         {
                             AllocationRequest alloc = new AllocationRequest();
                             alloc.curDate = data[0];
@@ -985,7 +985,7 @@ namespace Reports.Reports
                             reqdata.clrtype = "NCL";
                             reqdata.data.msgId = memid + DateTime.Now.ToString("ddMMyyyyHHmmssf");
                             Thread.Sleep(1000);
-                            variables.db1.HN.Add(ind, reqdata);
+                            variables.dbGlobe.HN.Add(ind, reqdata);
                             AllocationRequest alloc = new AllocationRequest();
                             alloc.curDate = data[0];
                             alloc.segment = data[1];
@@ -1017,13 +1017,13 @@ namespace Reports.Reports
         private void loadrecords_globe_mcxccl(string[] lines)
         {
             //reset list
-            if (variables.db1 == null)
+            if (variables.dbGlobe == null)
             {
-                variables.db1 = new Data_batch_Globe();
+                variables.dbGlobe = new Data_batch_Globe();
             }
             else
             {
-                variables.db1.HN.Clear();
+                variables.dbGlobe.HN.Clear();
             }
             int batchsize = Convert.ToInt32(txtBatch.Text);
             int ind = 0;
@@ -1035,7 +1035,7 @@ namespace Reports.Reports
                 {
                     if (data[2] == "8090")
                     {
-                        if (variables.db1.HN.ContainsKey(ind))
+                        if (variables.dbGlobe.HN.ContainsKey(ind))
                         {
                             AllocationRequest alloc = new AllocationRequest();
                             alloc.curDate = data[0];
@@ -1069,7 +1069,7 @@ namespace Reports.Reports
                             reqdata.clrtype = "MCXCCL";
                             reqdata.data.msgId = data[3] + DateTime.Now.ToString("ddMMyyyyHHmmssf");
                             Thread.Sleep(1000);
-                            variables.db1.HN.Add(ind, reqdata);
+                            variables.dbGlobe.HN.Add(ind, reqdata);
                             AllocationRequest alloc = new AllocationRequest();
                             alloc.curDate = data[0];
                             alloc.segment = data[1];
@@ -1101,13 +1101,13 @@ namespace Reports.Reports
         private void loadrecords_globe_nccl(string[] lines)
         {
             //reset list
-            if (variables.db1 == null)
+            if (variables.dbGlobe == null)
             {
-                variables.db1 = new Data_batch_Globe();
+                variables.dbGlobe = new Data_batch_Globe();
             }
             else
             {
-                variables.db1.HN.Clear();
+                variables.dbGlobe.HN.Clear();
             }
             int batchsize = Convert.ToInt32(txtBatch.Text);
             int ind = 0;
@@ -1119,7 +1119,7 @@ namespace Reports.Reports
                 {
                     if (data[2] == "M51085")
                     {
-                        if (variables.db1.HN.ContainsKey(ind))
+                        if (variables.dbGlobe.HN.ContainsKey(ind))
                         {
                             AllocationRequest alloc = new AllocationRequest();
                             alloc.curDate = data[0];
@@ -1153,7 +1153,7 @@ namespace Reports.Reports
                             reqdata.clrtype = "NCCL";
                             reqdata.data.msgId = data[3] + DateTime.Now.ToString("ddMMyyyyHHmmssf");
                             Thread.Sleep(1000);
-                            variables.db1.HN.Add(ind, reqdata);
+                            variables.dbGlobe.HN.Add(ind, reqdata);
                             AllocationRequest alloc = new AllocationRequest();
                             alloc.curDate = data[0];
                             alloc.segment = data[1];
@@ -1185,13 +1185,13 @@ namespace Reports.Reports
         private void loadrecords_orbis(string[] lines)
         {
             //reset list
-            if (variables.db3 == null)
+            if (variables.dbOrbis == null)
             {
-                variables.db3 = new Data_batch_ORBIS();
+                variables.dbOrbis = new Data_batch_ORBIS();
             }
             else
             {
-                variables.db3.HN.Clear();
+                variables.dbOrbis.HN.Clear();
             }
             int batchsize = Convert.ToInt32(txtBatch.Text);
             int ind = 0;
@@ -1201,7 +1201,7 @@ namespace Reports.Reports
                 string[] data = line.Split(',');
                 if (data[14] == "A")
                 {
-                    if (variables.db3.HN.ContainsKey(ind))
+                    if (variables.dbOrbis.HN.ContainsKey(ind))
                     {
                         Allocationrequest alloc = new Allocationrequest();
                         alloc.segment = data[1];
@@ -1227,7 +1227,7 @@ namespace Reports.Reports
                         reqdata.reqid = memid + DateTime.Now.ToString("yyyyMMddHHmmssf");
                         reqdata.memberCode = memid;
                         Thread.Sleep(1000);
-                        variables.db3.HN.Add(ind, reqdata);
+                        variables.dbOrbis.HN.Add(ind, reqdata);
                         Allocationrequest alloc = new Allocationrequest();
                         alloc.segment = data[1];
                         alloc.CMCode = System.Configuration.ConfigurationManager.AppSettings["CMCODEFORORBIS"];

@@ -48,7 +48,7 @@ namespace Reports.Reports
             this.cmbexch.Name = "cmbexch";
             this.cmbexch.Size = new System.Drawing.Size(305, 24);
             this.cmbexch.TabIndex = 0;
-            this.cmbexch.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+            this.cmbexch.SelectedIndexChanged += new System.EventHandler(this.cmbexch_SelectedIndexChanged);
             // 
             // button1
             // 

@@ -138,7 +138,7 @@ namespace Reports.Reports
         /// Exchange B has no conversion case in the Select File switch, so the path box and Select
         /// File button are hidden for it. B files are chosen only in the upload dialog.
         /// </summary>
-        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void cmbexch_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (cmbexch.SelectedValue != null)
                 exch = cmbexch.SelectedValue.ToString();
@@ -322,7 +322,7 @@ namespace Reports.Reports
         }
 
         /// <summary>
-        /// Writes one file per member entry in hs2. The name is PAN in upper case, _HS_,
+        /// Writes one file per member entry in hsWeekly. The name is PAN in upper case, _HS_,
         /// lastWeekDay without dashes, then the entry counter in two digits. For example, the third
         /// key gives PAN_HS_ddMMyyyy_03.txt.gz.
         /// </summary>
@@ -330,7 +330,7 @@ namespace Reports.Reports
         {
             int fileNo = 1;
 
-            foreach (var memberBatch in hold.hs2.Values)
+            foreach (var memberBatch in hold.hsWeekly.Values)
             {
 
 
@@ -352,14 +352,14 @@ namespace Reports.Reports
                         fs.Close();
                     }
                 }
-                // fileNo counts hs2 keys, not members, so each key's files get their own suffix.
+                // fileNo counts hsWeekly keys, not members, so each key's files get their own suffix.
                 fileNo++;
             }
 
         }
 
         /// <summary>
-        /// Loads a holding statement CSV into hs4, which is cleared first so an earlier file's data
+        /// Loads a holding statement CSV into hsMcx, which is cleared first so an earlier file's data
         /// is not kept. Quotes are removed before splitting on commas, so a comma inside a quoted
         /// field shifts the columns and fails the 14-field check. Returns false, after showing why,
         /// when the file was not read whole; the caller then converts nothing.
@@ -373,13 +373,13 @@ namespace Reports.Reports
 
                 int recordNo = 1;
 
-                if (hold.hs4 == null)
+                if (hold.hsMcx == null)
                 {
-                    hold.hs4 = new Dictionary<string, Memberdata_batchmcx>();
+                    hold.hsMcx = new Dictionary<string, Memberdata_batchmcx>();
                 }
                 else
                 {
-                    hold.hs4.Clear();
+                    hold.hsMcx.Clear();
                 }
 
 
@@ -398,11 +398,11 @@ namespace Reports.Reports
                             // Rows are grouped by their second column. The first row for a key
                             // creates the member entry and sets its PAN. Later rows with that key
                             // append to its highest-numbered batch, which is always 1 here.
-                            if (hold.hs4.ContainsKey(recd[1]))
+                            if (hold.hsMcx.ContainsKey(recd[1]))
                             {
-                                cnt = hold.hs4[recd[1]].HN.Keys.Max();
+                                cnt = hold.hsMcx[recd[1]].HN.Keys.Max();
 
-                                memberdata = hold.hs4[recd[1]].HN[cnt];
+                                memberdata = hold.hsMcx[recd[1]].HN[cnt];
                             }
                             else
                             {
@@ -421,7 +421,7 @@ namespace Reports.Reports
                                 batdt.batch = 1;
                                 batdt.HN.Add(batdt.batch, memberdata);
 
-                                hold.hs4.Add(memberdata.weekDay, batdt);
+                                hold.hsMcx.Add(memberdata.weekDay, batdt);
                             }
 
                             Holdingdatamcx holding = new Holdingdatamcx();
@@ -453,7 +453,7 @@ namespace Reports.Reports
 
                         {
                             // A row without exactly 14 fields stops the load. Rows read before it
-                            // remain in hs4 but are not converted.
+                            // remain in hsMcx but are not converted.
                             MessageBox.Show("File is not in proper format");
                             return false;
                         }
@@ -656,14 +656,14 @@ namespace Reports.Reports
         }
 
         /// <summary>
-        /// Every entry in hs3 is written to the same name, derived from the source file, so the
+        /// Every entry in hsDaily is written to the same name, derived from the source file, so the
         /// last entry written is what remains.
         /// </summary>
         private void Convertfileshsdaily(string filename)
         {
             int fileNo = 1;
 
-            foreach (var memberBatch in hold.hs3.Values)
+            foreach (var memberBatch in hold.hsDaily.Values)
             {
 
 
@@ -698,7 +698,7 @@ namespace Reports.Reports
             int fileNo = 1;
 
 
-            foreach (var memberBatch in hold.hs4.Values)
+            foreach (var memberBatch in hold.hsMcx.Values)
             {
 
 
@@ -727,7 +727,7 @@ namespace Reports.Reports
             int fileNo = 1;
 
 
-            foreach (var memberBatch in hold.hs4.Values)
+            foreach (var memberBatch in hold.hsMcx.Values)
             {
 
 
@@ -912,7 +912,7 @@ namespace Reports.Reports
         }
 
         /// <summary>
-        /// Loads a holding statement CSV into hs2, which is cleared first. The row rules are the
+        /// Loads a holding statement CSV into hsWeekly, which is cleared first. The row rules are the
         /// same as LoadRecordsmcx: the MEMBER PAN header is skipped, exactly 14 fields are
         /// required, rows are grouped by the second column, and recId runs over the whole file.
         /// </summary>
@@ -925,13 +925,13 @@ namespace Reports.Reports
 
                 int recordNo = 1;
 
-                if (hold.hs2 == null)
+                if (hold.hsWeekly == null)
                 {
-                    hold.hs2 = new Dictionary<string, Memberdata_batch>();
+                    hold.hsWeekly = new Dictionary<string, Memberdata_batch>();
                 }
                 else
                 {
-                    hold.hs2.Clear();
+                    hold.hsWeekly.Clear();
                 }
 
 
@@ -945,11 +945,11 @@ namespace Reports.Reports
                     {
                         if (recd.Length == 14)
                         {
-                            if (hold.hs2.ContainsKey(recd[1]))
+                            if (hold.hsWeekly.ContainsKey(recd[1]))
                             {
-                                cnt = hold.hs2[recd[1]].HN.Keys.Max();
+                                cnt = hold.hsWeekly[recd[1]].HN.Keys.Max();
 
-                                memberdata = hold.hs2[recd[1]].HN[cnt];
+                                memberdata = hold.hsWeekly[recd[1]].HN[cnt];
                             }
                             else
                             {
@@ -966,7 +966,7 @@ namespace Reports.Reports
                                 batdt.batch = 1;
                                 batdt.HN.Add(batdt.batch, memberdata);
 
-                                hold.hs2.Add(memberdata.weekDay, batdt);
+                                hold.hsWeekly.Add(memberdata.weekDay, batdt);
                             }
 
                             Holdingdata holding = new Holdingdata();
@@ -1013,7 +1013,7 @@ namespace Reports.Reports
         }
 
         /// <summary>
-        /// The daily holding loader fills hs3 keyed on the row date, with the same 14-field and
+        /// The daily holding loader fills hsDaily keyed on the row date, with the same 14-field and
         /// grouping rules as the weekly loaders.
         /// </summary>
         private bool LoadRecordsdaily(string filename)
@@ -1025,13 +1025,13 @@ namespace Reports.Reports
 
                 int recordNo = 1;
 
-                if (hold.hs3 == null)
+                if (hold.hsDaily == null)
                 {
-                    hold.hs3 = new Dictionary<string, Memberdata_batch_daily>();
+                    hold.hsDaily = new Dictionary<string, Memberdata_batch_daily>();
                 }
                 else
                 {
-                    hold.hs3.Clear();
+                    hold.hsDaily.Clear();
                 }
 
 
@@ -1045,11 +1045,11 @@ namespace Reports.Reports
                     {
                         if (recd.Length == 14)
                         {
-                            if (hold.hs3.ContainsKey(recd[1]))
+                            if (hold.hsDaily.ContainsKey(recd[1]))
                             {
-                                cnt = hold.hs3[recd[1]].HN.Keys.Max();
+                                cnt = hold.hsDaily[recd[1]].HN.Keys.Max();
 
-                                memberdata = hold.hs3[recd[1]].HN[cnt];
+                                memberdata = hold.hsDaily[recd[1]].HN[cnt];
                             }
                             else
                             {
@@ -1066,7 +1066,7 @@ namespace Reports.Reports
                                 batdt.batch = 1;
                                 batdt.HN.Add(batdt.batch, memberdata);
 
-                                hold.hs3.Add(memberdata.date, batdt);
+                                hold.hsDaily.Add(memberdata.date, batdt);
                             }
 
                             Holdingdata holding = new Holdingdata();
