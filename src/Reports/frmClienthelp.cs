@@ -82,7 +82,7 @@ namespace Reports.Reports
             this.gridControl1.Location = new System.Drawing.Point(0, 0);
             this.gridControl1.MainView = this.gridView1;
             this.gridControl1.Name = "gridControl1";
-            this.gridControl1.Size = new System.Drawing.Size(0x36c, 0x1c9);
+            this.gridControl1.Size = new System.Drawing.Size(876, 457);
             this.gridControl1.TabIndex = 2;
             this.gridControl1.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] { this.gridView1 });
             this.gridView1.Columns.AddRange(new DevExpress.XtraGrid.Columns.GridColumn[] { this.PAR_CODE, this.PAR_NAME, this.shortnm, this.BRANCHIND, this.SUBBRANCHIND, this.GROUPCLIENT, this.EMAILNO, this.MOBILENO });
@@ -135,7 +135,7 @@ namespace Reports.Reports
             this.MOBILENO.VisibleIndex = 7;
             base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new System.Drawing.Size(0x36c, 0x1c9);
+            base.ClientSize = new System.Drawing.Size(876, 457);
             base.Controls.Add(this.gridControl1);
             base.Name = "frmClienthelp";
             this.Text = "Client help";
