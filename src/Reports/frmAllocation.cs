@@ -1389,7 +1389,7 @@ namespace Reports.Reports
 
         private void button4_Click(object sender, EventArgs e)
         {
-            using HttpClient client1 = new HttpClient();
+            using HttpClient client = new HttpClient();
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
@@ -1400,12 +1400,11 @@ namespace Reports.Reports
                 request.Headers.Add("Cookie", "HttpOnly");
                 var content = new StringContent(@"{ ""version"":""1.0"",""data"":{ ""msgId"":""11456202306221522370"",""dataFormat"":""CSV""}}", null, "application/json");
                 request.Content = content;
-                Task<HttpResponseMessage> response = client1.SendAsync(request);
+                Task<HttpResponseMessage> response = client.SendAsync(request);
 
                 if (response.Result.IsSuccessStatusCode)
                 {
-                    Task<string> resp1 = response.Result.Content.ReadAsStringAsync();
-                    LogWriter.WriteLog("NSE_INQ_RESPONSE_" + resp1.Result);
+                    LogWriter.WriteLog("NSE_INQ_RESPONSE_" + response.Result.Content.ReadAsStringAsync().Result);
                 }
                 else
                 {
