@@ -22,12 +22,11 @@ namespace Reports.Data
         public static Dictionary<string, Memberdata_batchmcx> hsMcx;
 
         /// <summary>
-        /// The login password's encryption, one rule for all three exchanges (the inspection
-        /// stand-ins decrypt with exactly this): AES-256 in CBC mode with PKCS7 padding, key =
-        /// SHA-256 of the UTF-8 bytes of the station's key text (WEEKLYPARA.encryptkey), IV = 16
-        /// zero bytes, output = Base64 of the ciphertext. Only the argument order differs:
-        /// AES256Encrypt(text, key) for BSE, Encrypt_AES256(text, key) for MCX and
-        /// Encrypt(key, text) for NSE.
+        /// The login password's encryption, one rule for all three exchanges: AES-256 in CBC mode
+        /// with PKCS7 padding, key = SHA-256 of the UTF-8 bytes of the station's key text
+        /// (WEEKLYPARA.encryptkey), IV = 16 zero bytes, output = Base64 of the ciphertext. Only the
+        /// argument order differs: AES256Encrypt(text, key) for BSE, Encrypt_AES256(text, key) for
+        /// MCX and Encrypt(key, text) for NSE.
         /// </summary>
         public static class AesOperation
         {
