@@ -108,7 +108,8 @@ namespace Reports.Data
                     global::Reports.Logs.LogWriter.WriteLog("odin_" + logkey + " " + DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"));
 
 
-                    string r = ws.Login(key);
+                    // Under Mono a synchronous WCF call can wait on the caller's blocked WinForms context until it times out, so both calls run on the thread pool while this waits.
+                    string r = System.Threading.Tasks.Task.Run(() => ws.Login(key)).GetAwaiter().GetResult();
 
                     if (clMessage != null)
                     {
@@ -149,7 +150,7 @@ namespace Reports.Data
 
 
 
-                        string msg = ws.UpdatePGLimits(pgmsg);
+                        string msg = System.Threading.Tasks.Task.Run(() => ws.UpdatePGLimits(pgmsg)).GetAwaiter().GetResult();
 
                         global::Reports.Logs.LogWriter.WriteLog("odin_" + msg + " " + DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"));
 

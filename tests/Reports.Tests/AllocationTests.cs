@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -201,6 +203,29 @@ namespace Reports.Tests
                 foreach (string sink in LimitTests.Sinks) Assert.Single(Journal(sink.ToLower()), l => l.Contains("client=QU01 "));
                 Assert.Contains(" product=3 ", Journal("odin").Single(l => l.Contains("client=QU01 ")));
             }
+        }
+
+        [Fact]
+        public void OdinPushesFromAThreadWithAWinFormsContextDoNotWaitOnIt()
+        {
+            LimitTests.Point("Odin@2024", "ODIN");
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                var messages = new List<string>();
+                string[] fields = ConfigurationManager.AppSettings["ODIN"].Split('~');
+                string[] clients = Enumerable.Range(1, 8).Select(i => "OW" + Guid.NewGuid().ToString("N").Substring(0, 6)).ToArray();
+                foreach (string client in clients)
+                {
+                    var odin = new OdinLimit(fields[0], fields[1], fields[2], fields[3]);
+                    odin.clMessage += messages.Add;
+                    odin.sendodin(client, "400", "1");
+                }
+                Assert.DoesNotContain(messages, m => m.Contains("timed out"));
+                foreach (string client in clients) Assert.Single(Journal("odin"), l => l.Contains("client=" + client + " "));
+            }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
         }
 
         [Fact]
